@@ -32,7 +32,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 challan.BranchID,
                 challan.Quarter,
                 challan.SectionID,
-                Formtype = challan.IsCompany ? "Company" : "NonCompany",
+                CompNonComp = challan.IsCompany ? "Company" : "NonCompany",
                 challan.ChallanID,
                 challan.SectionName,
                 challan.TotalDedAmount,

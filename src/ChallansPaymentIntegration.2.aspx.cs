@@ -31,9 +31,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         else if (hdnIsUBI.Value == "1")
             GenerateFilesForUBI();
         else if (hdnIsSynd.Value == "1")
-            GenerateFilesForSynd();
+            GenerateFilesForCalmera();
         else if (hdnIsOBC.Value == "1")
-            GenerateFilesForOBC();
+            GenerateFilesForZENVIVO();
         else if (hdnIsSBP.Value == "1")
             GenerateFilesForSBP();
         else if (hdnIsCB.Value == "1")
