@@ -792,6 +792,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     }
     private void UpdateStatus(int currentPageIndex, int totalRowCount, int pageSize)
     {
+        selectedPageIndex.Value = currentPageIndex.ToString();
+        selectedPageSize.Value = pageSize.ToString();
         // For example, page 3 at size 10 with 25 rows gives start 21. End would be 30, but it is
         // capped at the row total, 25.
         int startRowNumber = (currentPageIndex - 1) * pageSize + 1;

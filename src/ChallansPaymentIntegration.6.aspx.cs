@@ -511,9 +511,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         oltasfile = "TTUM_" + DateTime.Now.ToString("ddMMyy") + ".VAL";
         rootpath = rootpath + @"\" + oltasfile;
 
-        // This archives rt01filepath, not s1. The copy below only happens if a file exists at that
-        // path.
-        OltasPathSBIDic.Add(rt01filepath, historypath + @"\" + "C7220080290179" + DateTime.Now.ToString("ddMMyyhhmmss") + "32.txt");
+        // The copy below only happens if a file exists at that path.
+        OltasPathSBIDic.Add(s1, historypath + @"\" + "C7220080290179" + DateTime.Now.ToString("ddMMyyhhmmss") + "32.txt");
         OltasPathSBIDic.Add(challanTextPath, historypath + @"\" + "DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
         WriteToLogFile("Step 8");
         if (File.Exists(rootpath))

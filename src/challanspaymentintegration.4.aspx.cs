@@ -192,8 +192,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             zipFile.Save(strOutSideZipFilePath);
             zipFile.Dispose();
             string rt02FilePath;
-            // From here on, path is both a file-name prefix for the RT02 file and a folder for the
-            // RT04 file. File.Exists(path) only checks for a plain file with that name.
+            // From here on, path is a file-name prefix for the RT02 file. File.Exists(path) only
+            // checks for a plain file with that name.
             path = path + "\\C7220080290179";
             rt02FilePath = path + DateTime.Now.ToString("ddMMyy") + (isTAN ? "42.txt" : "32.txt");
             
@@ -215,7 +215,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 File.Delete(strOutSideTextFilePath);
             }
 
-            string rt04FilePath = path + "\\" + fileName;
+            string rt04FilePath = prePath + "\\" + fileName;
             WriteToLogFile("Step 5 Rt04FilePath : " + rt04FilePath);
 
             StreamWriter outFileRT04 = new StreamWriter(@rt04FilePath);
