@@ -115,3 +115,5 @@ CREATE TABLE IF NOT EXISTS setting (
     name  varchar(50) PRIMARY KEY,
     value varchar(100) NOT NULL
 );
+
+INSERT INTO setting (name, value) VALUES ('RTFileNo', '1') ON CONFLICT (name) DO NOTHING;

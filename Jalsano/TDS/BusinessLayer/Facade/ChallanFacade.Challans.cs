@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Globalization;
 using System.Linq;
 using Jalsano.Framework;
 using Jalsano.TDS.BusinessObjects;
@@ -112,13 +111,8 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         /// </summary>
         public int DeleteChallansBasedOnDate(string dateText)
         {
-            DateTime date;
-            if (!DateTime.TryParseExact((dateText ?? string.Empty).Trim(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
-            {
-                return 0;
-            }
             return DataAccess.Execute("DELETE FROM challan WHERE fin_year = @year AND challan_date = @date",
-                "year", Common.ConvertToInt(SessionHelper.Current.FinYear), "date", date);
+                "year", Common.ConvertToInt(SessionHelper.Current.FinYear), "date", Common.ConvertToDateTime(dateText.Trim()));
         }
 
         private static int[] ToIdArray(string ids)
