@@ -47,6 +47,8 @@ echo $! > "$RUN_DIR/mono.pid"
 nohup nginx -c "$RUN_DIR/nginx.conf" > "$RUN_DIR/nginx.log" 2>&1 &
 echo $! > "$RUN_DIR/nginx.pid.sh"
 for i in $(seq 120); do
-    curl -s -o /dev/null "http://127.0.0.1:$SITE_PORT/Challan/ChallansPaymentIntegration.aspx" && break
+    curl -sf -o /dev/null "http://127.0.0.1:$SITE_PORT/Challan/ChallansPaymentIntegration.aspx" && exit 0
     sleep 1
 done
+echo "the page did not answer; see $RUN_DIR/mono.log" >&2
+exit 1

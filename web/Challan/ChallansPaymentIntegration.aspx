@@ -6,6 +6,15 @@
             var hidden = document.getElementById('<%= hdnIsChecked.ClientID %>');
             hidden.value = 'False';
         }
+        function CheckAllRows(check) {
+            var inputs = document.getElementsByTagName('input');
+            for (var i = 0; i < inputs.length; i++) {
+                if (inputs[i].type == 'checkbox' && inputs[i].id.indexOf('rptTempChallan') >= 0 && inputs[i].id.indexOf('chkSelect') >= 0) {
+                    inputs[i].checked = check;
+                }
+            }
+            UpdateCheckBoxStatus();
+        }
     </script>
     <asp:Label ID="lblImport_Heading" runat="server" Text="Challan Payment" />
     <asp:UpdatePanel ID="updatepanelChallan" runat="server">
@@ -181,8 +190,8 @@
                 </asp:View>
                 <asp:View ID="vwFromTempChallan" runat="server">
                     <asp:Panel ID="Panel1" runat="server">
-                        <asp:LinkButton ID="lnkbtnCheckAll" runat="server" Text="Check All" OnClientClick="return false;" />
-                        <asp:LinkButton ID="lnkbtnUnCheckAll" runat="server" Text="Uncheck All" OnClientClick="return false;" />
+                        <asp:LinkButton ID="lnkbtnCheckAll" runat="server" Text="Check All" OnClientClick="CheckAllRows(true); return false;" />
+                        <asp:LinkButton ID="lnkbtnUnCheckAll" runat="server" Text="Uncheck All" OnClientClick="CheckAllRows(false); return false;" />
                     </asp:Panel>
                     <table class="grid">
                         <tr>
