@@ -24,7 +24,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         {
             return ToRT01List(DataAccess.Table(RT01Select + " AND c.month = @month AND " +
                 (forTTUM ? "c.challan_no IS NULL" : "c.challan_no IS NOT NULL AND NOT c.oltas_generated") + " ORDER BY c.id",
-                "year", Common.ConvertToInt(SessionHelper.Current.FinYear), "month", month), null);
+                "year", Common.ConvertToInt(SessionHelper.Current.FinYear), "month", month));
         }
 
         /// <summary>
@@ -34,10 +34,10 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         public List<RT01> GetIBOltasfile(string accountNo, bool isKBGroup)
         {
             List<RT01> list = ToRT01List(DataAccess.Table(RT01Select + " AND c.challan_no IS NOT NULL AND NOT c.oltas_generated ORDER BY c.id",
-                "year", Common.ConvertToInt(SessionHelper.Current.FinYear)), isKBGroup ? null : accountNo);
+                "year", Common.ConvertToInt(SessionHelper.Current.FinYear)));
             foreach (RT01 item in list)
             {
-                if (string.IsNullOrEmpty(item.AccNo))
+                if (!isKBGroup || string.IsNullOrEmpty(item.AccNo))
                 {
                     item.AccNo = accountNo;
                 }
@@ -56,7 +56,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                 "ttum", ttumFileName, "oltas", oltasFileName, "created", createdOn);
         }
 
-        private static List<RT01> ToRT01List(DataTable table, string accountNo)
+        private static List<RT01> ToRT01List(DataTable table)
         {
             List<RT01> list = new List<RT01>();
             foreach (DataRow row in table.Rows)
@@ -85,7 +85,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                 item.Surcharge = Convert.ToDouble(row["surcharge"]);
                 item.EducationCess = Convert.ToDouble(row["cess"]);
                 item.TotalAmountpaid = item.IncomeTax + item.Surcharge + item.EducationCess;
-                item.AccNo = accountNo ?? Convert.ToString(row["account_no"]);
+                item.AccNo = Convert.ToString(row["account_no"]);
                 list.Add(item);
             }
             return list;
