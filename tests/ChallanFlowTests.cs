@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -30,7 +29,7 @@ namespace ChallanPayment.Tests
             Assert.Equal("Showing 1-2 of 2 [Page 1 of 1]", page.Text("lblGridStatus1"));
             Assert.Equal(new[] { "Anna Nagar|1|192|NonCompany|1015", "Mylapore|1|194A|Company|750" }, GridRows(page).Select(WithoutId));
 
-            TestDb.Execute("INSERT INTO challan (branch_id, section_id, is_company, fin_year, month, bank_code) VALUES (1, 1, false, 2024, 6, 2)");
+            TestDb.Challan(1, 1, 6, false, 0);
             page.Post("bulkMakePayment", Form("chkType1", "on", "chkType2", "on"));
             Assert.Contains("Data already available for the selected month. Please click Show Detail", page.Alerts());
 
@@ -101,11 +100,11 @@ namespace ChallanPayment.Tests
         public void ShowDetailListsTheMonthsChallansWithTheFlowsColumnsButtonsAndPager()
         {
             TestDb.Reset();
-            Challan(1, 1, false, 10, 250.6m, "502", "07/10/2024", 0, 10);
-            Challan(2, 2, true, 10, 1000.4m, "501", "07/10/2024", 100, 40);
+            TestDb.Challan(1, 1, 10, false, 250.6m, 0, 10, "502", "07/10/2024");
+            TestDb.Challan(2, 2, 10, true, 1000.4m, 100, 40, "501", "07/10/2024");
             for (int i = 0; i < 10; i++)
             {
-                Challan(3, 4, false, 10, 10 + i, (503 + i).ToString(), "08/10/2024");
+                TestDb.Challan(3, 4, 10, false, 10 + i, number: (503 + i).ToString(), date: "08/10/2024");
             }
             SitePage page = SitePage.Open(null, "10");
             page.Post("btnShow");
@@ -121,7 +120,7 @@ namespace ChallanPayment.Tests
             Assert.Equal("Showing 11-12 of 12 [Page 2 of 2]", page.Text("lblGridStatus"));
             Assert.Equal("Mylapore|195|NonCompany|18|18|511|08/10/2024|0510203", GridRows(page)[0]);
 
-            Challan(2, 1, false, 11, 70, null, null, 5, 2);
+            TestDb.Challan(2, 1, 11, false, 70, 5, 2);
             page = SitePage.Open("hdnIsKB", "11");
             page.Post("btnShow");
             Assert.Equal(new[] { "Anna Nagar|192|NonCompany|70|5|2|77" }, GridRows(page));
@@ -154,8 +153,8 @@ namespace ChallanPayment.Tests
         public void CancelProcessDeletesUnnumberedChallansOrForBomTheChallansOfADate()
         {
             TestDb.Reset();
-            Challan(1, 1, false, 4, 100, "700", "01/05/2024");
-            int open = Challan(2, 1, false, 5, 200, null, null);
+            TestDb.Challan(1, 1, 4, false, 100, number: "700", date: "01/05/2024");
+            int open = TestDb.Challan(2, 1, 5, false, 200);
             int deduction = TestDb.Deduction(2, 1, 5, false, 200);
             TestDb.Execute("UPDATE deduction SET challan_id = @c WHERE id = @d", "c", open, "d", deduction);
             SitePage page = SitePage.Open();
@@ -168,7 +167,7 @@ namespace ChallanPayment.Tests
             Assert.Equal(DBNull.Value, TestDb.Scalar("SELECT challan_id FROM deduction WHERE id = @id", "id", deduction));
             Assert.Equal(1L, TestDb.Scalar("SELECT COUNT(*) FROM challan"));
 
-            Challan(3, 2, true, 4, 300, "701", "01/05/2024");
+            TestDb.Challan(3, 2, 4, true, 300, number: "701", date: "01/05/2024");
             page = SitePage.Open("hdnIsBOM");
             page.Post("btnCancelProcess");
             Assert.Matches("id=\"ctl00_ContentPlaceHolder1_pnlCancel\"[^>]*display:block", page.Html);
@@ -250,7 +249,7 @@ namespace ChallanPayment.Tests
 
             for (int i = 0; i < 21; i++)
             {
-                Challan(1 + i % 3, 1, false, 4, 100 + i, null, null);
+                TestDb.Challan(1 + i % 3, 1, 4, false, 100 + i);
             }
             page.Post("btnTempClose");
             page.Post("btnShow");
@@ -313,14 +312,6 @@ namespace ChallanPayment.Tests
         private static void Exclude(int deduction)
         {
             TestDb.Execute("UPDATE deduction SET is_excluded = true WHERE id = @id", "id", deduction);
-        }
-
-        private static int Challan(int branch, int section, bool company, int month, decimal tax, string number, string date, decimal surcharge = 0, decimal cess = 0)
-        {
-            return Convert.ToInt32(TestDb.Scalar(@"INSERT INTO challan (branch_id, section_id, is_company, fin_year, month, income_tax, surcharge, cess, bank_code, challan_no, challan_date)
-                VALUES (@b, @s, @c, 2024, @m, @t, @su, @ce, 2, @no, @d) RETURNING id",
-                "b", branch, "s", section, "c", company, "m", month, "t", tax, "su", surcharge, "ce", cess, "no", (object)number ?? DBNull.Value,
-                "d", date == null ? (object)DBNull.Value : DateTime.ParseExact(date, "dd/MM/yyyy", CultureInfo.InvariantCulture)));
         }
 
         /// <summary>The shown grid's rows, cells joined by "|" (a temp row starts with its id).</summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using Ionic.Zip;
 using Xunit;
@@ -33,10 +32,7 @@ namespace ChallanPayment.Tests
 
         private static void Challan(int branch, int section, int month, bool company, decimal tax, decimal surcharge, decimal cess, string no, bool sent = false)
         {
-            TestDb.Execute(@"INSERT INTO challan (branch_id, section_id, is_company, fin_year, month, income_tax, surcharge, cess, bank_code,
-                    challan_no, challan_date, transaction_no, oltas_generated)
-                VALUES (@b, @s, @c, 2024, @m, @t, @su, @ce, 2, @no::varchar, CASE WHEN @no::varchar IS NULL THEN NULL ELSE DATE '2024-05-07' END, 'TXN1', @sent)",
-                "b", branch, "s", section, "c", company, "m", month, "t", tax, "su", surcharge, "ce", cess, "no", (object)no ?? DBNull.Value, "sent", sent);
+            TestDb.Challan(branch, section, month, company, tax, surcharge, cess, no, no == null ? null : "07/05/2024", "TXN1", sent);
         }
 
         private static Dictionary<string, string> Boxes()
@@ -51,26 +47,19 @@ namespace ChallanPayment.Tests
             Assert.True(href != null, link + " is not shown");
             Assert.StartsWith("..\\Download\\Download.aspx?URL=", href);
             byte[] body = page.Download(href);
-            string text;
             if (body.Length > 1 && body[0] == 'P' && body[1] == 'K')
             {
-                StringBuilder all = new StringBuilder();
+                MemoryStream all = new MemoryStream();
                 using (ZipFile zip = ZipFile.Read(new MemoryStream(body)))
                 {
                     foreach (ZipEntry entry in zip.Entries.Where(e => !e.IsDirectory).OrderBy(e => e.FileName))
                     {
-                        MemoryStream stream = new MemoryStream();
-                        entry.Extract(stream);
-                        all.Append(Encoding.UTF8.GetString(stream.ToArray()));
+                        entry.Extract(all);
                     }
                 }
-                text = all.ToString();
+                body = all.ToArray();
             }
-            else
-            {
-                text = Encoding.UTF8.GetString(body);
-            }
-            return text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+            return SitePage.Lines(body);
         }
 
         /// <summary>

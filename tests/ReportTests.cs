@@ -99,7 +99,7 @@ namespace ChallanPayment.Tests
             SitePage page = SitePage.Open();
             page.Post("btnRequiredAmount");
             Assert.Equal("RequiredAmountApril.txt", page.Response.Content.Headers.ContentDisposition.FileName);
-            string[] lines = Lines(page.Body);
+            string[] lines = SitePage.Lines(page.Body);
             Assert.Equal(new[] { "SLNO", "BRANCHCODE", "BRANCHNAME", "24Q", "26QI", "26QV", "27Q" }, Cells(lines[1]));
             Assert.Equal(new[] { "1", "0001", "Head Office", "1040.00", "500.00", "0.00", "0.00" }, Cells(lines[3]));
             Assert.Equal(new[] { "2", "0102", "Anna Nagar", "0.00", "0.00", "315.00", "0.00" }, Cells(lines[4]));
@@ -116,18 +116,18 @@ namespace ChallanPayment.Tests
             TestDb.Deduction(1, 2, 4, false, 200);
 
             // AB (as BOM, CB, UCO): the zone branch before the branch, four amounts.
-            string[] ab = Lines(Required("hdnIsAB"));
+            string[] ab = SitePage.Lines(Required("hdnIsAB"));
             Assert.Equal(new[] { "SLNO", "ZONEBRANCHCODE", "ZONEBRANCHNAME", "BRANCHCODE", "BRANCHNAME", "24Q", "26QI", "26QV", "27Q" }, Cells(ab[1]));
             Assert.Equal(new[] { "1", "9001", "", "0001", "Head Office", "1000.00", "700.00", "0.00", "0.00" }, Cells(ab[3]));
 
             // CBI: one row per branch and form type.
-            string[] cbi = Lines(Required("hdnIsCBI"));
+            string[] cbi = SitePage.Lines(Required("hdnIsCBI"));
             Assert.Equal(new[] { "BRANCHCODE", "BRANCHNAME", "FORMTYPE", "AMOUNT" }, Cells(cbi[1]));
             Assert.Equal(new[] { "0001", "Head Office", "24Q", "1000.00" }, Cells(cbi[3]));
             Assert.Equal(new[] { "0001", "Head Office", "26QI", "700.00" }, Cells(cbi[4]));
 
             // TMB: company and non-company amounts of each form type.
-            string[] tmb = Lines(Required("hdnIsTMB"));
+            string[] tmb = SitePage.Lines(Required("hdnIsTMB"));
             Assert.Equal(11, Cells(tmb[1]).Length);
             Assert.Equal("26QICOMPANY", Cells(tmb[1])[5]);
             Assert.Equal(new[] { "1", "0001", "Head Office", "0.00", "1000.00", "500.00", "200.00", "0.00", "0.00", "0.00", "0.00" }, Cells(tmb[3]));
@@ -139,8 +139,7 @@ namespace ChallanPayment.Tests
             TestDb.Reset();
             int linked = TestDb.Deduction(1, 1, 4, false, 1000, 0, 40);
             TestDb.Deduction(1, 2, 4, true, 500);
-            int challan = Convert.ToInt32(TestDb.Scalar(@"INSERT INTO challan (branch_id, section_id, is_company, fin_year, month, income_tax, cess, bank_code)
-                VALUES (1, 1, false, 2024, 4, 1000, 40, 8) RETURNING id"));
+            int challan = TestDb.Challan(1, 1, 4, false, 1000, 0, 40);
             TestDb.Execute("UPDATE deduction SET challan_id = @c WHERE id = @id", "c", challan, "id", linked);
             Parked(1, "24Q", 4, 1500);
             Parked(1, "26QI", 4, 500);
@@ -150,7 +149,7 @@ namespace ChallanPayment.Tests
             Assert.True(page.Shows("btnBalanceParkedAmount"));
             page.Post("btnBalanceParkedAmount");
             Assert.Equal("BalanceParkedAmountApril.txt", page.Response.Content.Headers.ContentDisposition.FileName);
-            string[] lines = Lines(page.Body);
+            string[] lines = SitePage.Lines(page.Body);
             Assert.Equal(new string('-', 410), lines[0]);
             Assert.Equal(new[] { "1", "0424", "9001", "0001", "9000101", "1500.00", "1040.00", "460.00", "9000102", "500.00", "0.00", "500.00",
                 "9000103", "0.00", "0.00", "0.00", "9000104", "0.00", "0.00", "0.00" }, Cells(lines[5]));
@@ -186,11 +185,6 @@ namespace ChallanPayment.Tests
             SitePage page = SitePage.Open(bankField);
             page.Post("btnRequiredAmount");
             return page.Body;
-        }
-
-        private static string[] Lines(byte[] file)
-        {
-            return Encoding.UTF8.GetString(file).Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         /// <summary>The trimmed cells of a "|a|b|" report line.</summary>

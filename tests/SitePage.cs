@@ -89,6 +89,12 @@ namespace ChallanPayment.Tests
             return response.Content.ReadAsByteArrayAsync().Result;
         }
 
+        /// <summary>The non-empty lines of a downloaded text file.</summary>
+        public static string[] Lines(byte[] file)
+        {
+            return System.Text.Encoding.UTF8.GetString(file).Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
         private void Send(HttpResponseMessage response)
         {
             Response = response;

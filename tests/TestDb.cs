@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Npgsql;
 using Xunit;
 
@@ -33,6 +34,21 @@ namespace ChallanPayment.Tests
             return Convert.ToInt32(Scalar(@"INSERT INTO deduction (branch_id, section_id, fin_year, month, is_company, income_tax, surcharge, cess)
                 VALUES (@b, @s, 2024, @m, @c, @t, @su, @ce) RETURNING id",
                 "b", branch, "s", section, "m", month, "c", company, "t", tax, "su", surcharge, "ce", cess));
+        }
+
+        /// <summary>
+        /// Adds a challan of FY 2024 (bank code 2), numbered when a number and a dd/MM/yyyy date
+        /// are given, and returns its id.
+        /// </summary>
+        public static int Challan(int branch, int section, int month, bool company, decimal tax, decimal surcharge = 0, decimal cess = 0,
+            string number = null, string date = null, string transactionNo = null, bool sent = false)
+        {
+            return Convert.ToInt32(Scalar(@"INSERT INTO challan (branch_id, section_id, is_company, fin_year, month, income_tax, surcharge, cess, bank_code,
+                    challan_no, challan_date, transaction_no, oltas_generated)
+                VALUES (@b, @s, @c, 2024, @m, @t, @su, @ce, 2, @no, @d, @txn, @sent) RETURNING id",
+                "b", branch, "s", section, "c", company, "m", month, "t", tax, "su", surcharge, "ce", cess, "no", (object)number ?? DBNull.Value,
+                "d", date == null ? (object)DBNull.Value : DateTime.ParseExact(date, "dd/MM/yyyy", CultureInfo.InvariantCulture),
+                "txn", (object)transactionNo ?? DBNull.Value, "sent", sent));
         }
 
         public static int Execute(string sql, params object[] parameters)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -25,23 +24,15 @@ namespace ChallanPayment.Tests
         private static void Challans(bool others = true)
         {
             TestDb.Reset();
-            Challan(2, 1, 4, false, 1000, 0, 40);
-            Challan(2, 1, 4, true, 500, 50, 20.50m);
-            Challan(3, 2, 4, false, 300, 0, 0);
-            TestDb.Execute("INSERT INTO challan (branch_id, section_id, is_company, fin_year, month, income_tax, bank_code, challan_no, challan_date) " +
-                           "VALUES (1, 1, false, 2024, 5, 900, 2, '500', '2024-05-10')");
+            TestDb.Challan(2, 1, 4, false, 1000, 0, 40);
+            TestDb.Challan(2, 1, 4, true, 500, 50, 20.50m);
+            TestDb.Challan(3, 2, 4, false, 300);
+            TestDb.Challan(1, 1, 5, false, 900, number: "500", date: "10/05/2024");
             if (others)
             {
-                Challan(1, 4, 5, false, 700, 0, 0);
-                TestDb.Execute("INSERT INTO challan (branch_id, section_id, is_company, fin_year, month, income_tax, bank_code, challan_no, challan_date) " +
-                               "VALUES (1, 4, false, 2024, 4, 800, 2, '400', '2024-04-10')");
+                TestDb.Challan(1, 4, 5, false, 700);
+                TestDb.Challan(1, 4, 4, false, 800, number: "400", date: "10/04/2024");
             }
-        }
-
-        private static void Challan(int branch, int section, int month, bool company, decimal tax, decimal surcharge, decimal cess)
-        {
-            TestDb.Execute(@"INSERT INTO challan (branch_id, section_id, is_company, fin_year, month, income_tax, surcharge, cess, bank_code)
-                VALUES (@b, @s, @c, 2024, @m, @t, @su, @ce, 2)", "b", branch, "s", section, "c", company, "m", month, "t", tax, "su", surcharge, "ce", cess);
         }
 
         /// <summary>Opens April in the bank flow of the given hidden fields and clicks Show Detail.</summary>
@@ -61,11 +52,6 @@ namespace ChallanPayment.Tests
             return page;
         }
 
-        private static string[] Lines(byte[] file)
-        {
-            return Encoding.UTF8.GetString(file).Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
-        }
-
         [Fact]
         public void GeneratesTheTransferFileOfEachLayout()
         {
@@ -73,7 +59,7 @@ namespace ChallanPayment.Tests
             // amount in paise (18); then one credit of the total to the typed account.
             Challans();
             SitePage page = Generate(ShowDetail("hdnIsUB"), "Download TTUM File");
-            string[] lines = Lines(page.Download(page.Link("hlinkDownloadTTUM")));
+            string[] lines = SitePage.Lines(page.Download(page.Link("hlinkDownloadTTUM")));
             Assert.Equal(new[]
             {
                 "9010201         D" + Today + "01020424".PadRight(30) + "24Q".PadRight(20) + "000000000000161050",
@@ -98,7 +84,7 @@ namespace ChallanPayment.Tests
             // KB (.DAT): account 16, INR, sol id 8, D/C, amount 17, particulars 30.
             Challans();
             page = Generate(ShowDetail("hdnIsKB"), "Download TTUM File");
-            lines = Lines(page.Download(page.Link("hlinkDownloadTTUM")));
+            lines = SitePage.Lines(page.Download(page.Link("hlinkDownloadTTUM")));
             Assert.Equal(3, lines.Length);
             Assert.Equal("9010201         INR0102    D          1610.50eTDS".PadRight(75), lines[0]);
             Assert.Equal("9020302         INR0203    D           300.00eTDS".PadRight(75), lines[1]);
@@ -107,21 +93,21 @@ namespace ChallanPayment.Tests
             // CBI: account 17 zero-padded, code 54/01, amount in paise 16, date, branch, particulars.
             Challans();
             page = Generate(ShowDetail("hdnIsCBI"), "Download TTUM File");
-            lines = Lines(page.Download(page.Link("hlinkDownloadTTUM")));
+            lines = SitePage.Lines(page.Download(page.Link("hlinkDownloadTTUM")));
             Assert.Equal("00000000009010201540000000000161050" + Today + "0102    " + "eTDS Dr".PadRight(30), lines[0]);
             Assert.Equal("00000123456789012010000000000191050" + Today + "        " + "eTDS Cr".PadRight(30), lines[2]);
 
             // TMB (.DAT): whole rupees, narration "Tds remittance for APR -24".
             Challans();
             page = Generate(ShowDetail("hdnIsTMB"), "Download TTUM File");
-            lines = Lines(page.Download(page.Link("hlinkDownloadTTUM")));
+            lines = SitePage.Lines(page.Download(page.Link("hlinkDownloadTTUM")));
             Assert.Equal("9020302         D000000000000300" + Today + "Tds remittance for APR -24".PadRight(30) + "0203", lines[1]);
             Assert.StartsWith("123456789012    C", lines[2]);
 
             // KGSGB (UBI with EnableTan): the credit's narration is its Date text.
             Challans();
             page = Generate(ShowDetail("hdnIsUBI", "hdnIsKGSGB"), "Download TTUM File");
-            lines = Lines(page.Download(page.Link("hlinkDownloadTTUM")));
+            lines = SitePage.Lines(page.Download(page.Link("hlinkDownloadTTUM")));
             Assert.Equal("9010201         D" + "1610.50".PadLeft(17) + "01020424 24Q".PadRight(30) + "APR24", lines[0]);
             Assert.Equal("123456789012    C" + "1910.50".PadLeft(17) + "TDS PARKING ACCOUNT HO".PadRight(30) + "APR24", lines[2]);
         }
@@ -131,7 +117,7 @@ namespace ChallanPayment.Tests
         {
             Challans();
             SitePage page = Generate(ShowDetail("hdnIsSynd"), "Download GEFU File");
-            string[] lines = Lines(page.Download(page.Link("hlinkDownloadTTUM")));
+            string[] lines = SitePage.Lines(page.Download(page.Link("hlinkDownloadTTUM")));
             Assert.Equal("1" + DateTime.Now.ToString("yyyyMMdd"), lines[0]);
             Assert.StartsWith("2039010201         00102", lines[1]);
             Assert.Equal("3000000002000000000191050000000002000000000191050", lines[5]);
