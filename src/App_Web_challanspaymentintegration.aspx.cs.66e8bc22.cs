@@ -35,8 +35,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         WriteToLogFile("Before IsOltasBlocked()");
         try
         {
-            // If the check itself throws, the empty catch below lets generation carry on as though
-            // the day were not blocked.
+            // If the check itself throws, the catch below passes the error on and nothing is
+            // generated.
             if (new Jalsano.TDS.BusinessLayer.Facade.ChallanFacade().IsOltasBlocked())
             {
                 BasePage.ShowAlertMessage(@"TTUM has been Generated already for the day.\nCannot Generate");
@@ -45,7 +45,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         }
         catch (Exception)
         {
-
+            throw;
         }
         WriteToLogFile("After IsOltasBlocked()");
         

@@ -410,11 +410,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 object[] items = dr.ItemArray;
                 IRow row = sheet.CreateRow(rowStartIndex);
                 //write each cell value to sheet
-                for (colStartIndex = 0; colStartIndex < items.Length; colStartIndex++)
+                for (int colIndex = 0; colIndex < items.Length; colIndex++)
                 {
                     // Every value is written as text through Convert.ToString, so numbers and
                     // dates land as string cells.
-                    row.CreateCell(colStartIndex).SetCellValue(Convert.ToString(items[colStartIndex]));
+                    row.CreateCell(colStartIndex + colIndex).SetCellValue(Convert.ToString(items[colIndex]));
 
                 }
                 rowStartIndex = rowStartIndex + 1;
@@ -434,6 +434,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         string path = outputFilePath;
         FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read);
         hssfworkbook = new HSSFWorkbook(file);//Initialize workboo
+        file.Close();
     }
     private void WriteToFile(string outputFilePath)
     {

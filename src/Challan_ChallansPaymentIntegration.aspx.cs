@@ -24,7 +24,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         // Only these banks need a transaction number and date. Any other bank skips the guard and
         // goes on to create the challan with whatever the boxes hold.
-        if (hdnIsUBI.Value == "1" || hdnIsUCO.Value == "1" || hdnIsCB.Value == "1" || hdnIsCBI.Value == "1" || hdnIsAB.Value == "1" || hdnIsUB.Value == "1" || hdnIsSynd.Value == "1" || hdnIsOBC.Value == "1" || hdnIsCorp.Value == "1" || hdnIsJK.Value == "1")
+        if (hdnIsUBI.Value == "1" || hdnIsUCO.Value == "1" || hdnIsSBP.Value == "1" || hdnIsCB.Value == "1" || hdnIsCBI.Value == "1" || hdnIsAB.Value == "1" || hdnIsUB.Value == "1" || hdnIsSynd.Value == "1" || hdnIsOBC.Value == "1" || hdnIsCorp.Value == "1" || hdnIsJK.Value == "1")
         {
             if (txtTransactionNo.Text == "" || txtTransactionDate.Text == "")
             {
@@ -37,9 +37,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         CreateChallan();
         // The bank code passed is the first matching flag in this order, so when several flags are
         // set the earlier one wins. UBI yields 9 only when EnableTan is on, and otherwise falls
-        // through the later checks to the default 2. SBP is included in the boolean argument but
-        // is left out of the guard above, so an SBP run can reach here with an empty number or
-        // date.
+        // through the later checks to the default 2.
         iResult = new Jalsano.TDS.BusinessLayer.Facade.ChallanFacade().UpdateNullChallan(txtTransactionNo.Text, Common.ConvertToDateTime(txtTransactionDate.Text),
                                                                                                                            (hdnIsUBI.Value == "1" || hdnIsUCO.Value == "1" || hdnIsSBP.Value == "1" || hdnIsCB.Value == "1" || hdnIsCBI.Value == "1" ||
                                                                                                                             hdnIsAB.Value == "1" || hdnIsUB.Value == "1" || hdnIsSynd.Value == "1" || hdnIsOBC.Value == "1" || hdnIsCorp.Value == "1" || hdnIsJK.Value == "1"),

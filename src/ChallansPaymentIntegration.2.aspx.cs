@@ -315,18 +315,18 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                     if (hdnIsUBI.Value == "1")
                     {
                         WriteToLogFile("Step 27");
-                        // History copies use a ddMMyyhhmmss stamp with a 12-hour clock. The TTUM
-                        // copy has only the day, so a second run on the same day overwrites it.
-                        files.Add(finalBankFIle, history + "\\" + "C7220080290179" + DateTime.Now.ToString("ddMMyyhhmmss") + "32.txt");
-                        files.Add(bankfinalFilel, history + "\\" + "DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+                        // History copies use a ddMMyyHHmmss stamp. The TTUM copy has only the day,
+                        // so a second run on the same day overwrites it.
+                        files.Add(finalBankFIle, history + "\\" + "C7220080290179" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+                        files.Add(bankfinalFilel, history + "\\" + "DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
                         files.Add(BranchFolder, history + "\\" + "TTUM_" + DateTime.Now.ToString("ddMMyy") + ".VAL");
                         WriteToLogFile("Step 28");
                     }
                     else
                     {
                         WriteToLogFile("Step 29");
-                        files.Add(finalBankFIle, history + "\\" + "0261632" + DateTime.Now.ToString("ddMMyyhhmmss") + ".OLT");
-                        files.Add(finalSummaryFile, history + "\\" + "VendorSummary_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".txt");
+                        files.Add(finalBankFIle, history + "\\" + "0261632" + DateTime.Now.ToString("ddMMyyHHmmss") + ".OLT");
+                        files.Add(finalSummaryFile, history + "\\" + "VendorSummary_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".txt");
                         WriteToLogFile("Step 30");
                     }
                     WriteToLogFile("Step 31");
@@ -422,6 +422,12 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                     CreateFolder(IBfolder);
                     NONIBfolder = folder + "\\NonInteres";
                     CreateFolder(NONIBfolder);
+                    // Both folders are zipped whole below, so files left from earlier days are
+                    // removed first.
+                    foreach (var FilesDelete in Directory.GetFiles(IBfolder, "*.txt").Concat(Directory.GetFiles(NONIBfolder, "*.txt")))
+                    {
+                        File.Delete(FilesDelete);
+                    }
                     WriteToLogFile("Step 41");
                     strNonIBData = folder + "\\NonInterestRemittedFile" + DateTime.Now.ToString("ddMMyy") + ".zip";
                     strIBData = folder + "\\InterestRemittedFile" + DateTime.Now.ToString("ddMMyy") + ".zip";
@@ -455,8 +461,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                         }
                         sw.Close();
                         zip = new Ionic.Zip.ZipFile();
-                        // AddDirectory adds every file in the folder. Files left from earlier days
-                        // that were not removed go into the archive too.
+                        // AddDirectory adds every file in the folder, which holds only the file
+                        // just written.
                         zip.AddDirectory(IBfolder);
                         zip.Save(strNonIBData);
                         zip.Dispose();

@@ -161,9 +161,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 swRT02.WriteLine(objRT01.ToString());
             }
 
-            // Trailers are written and the writers are closed only when at least one RT01 record
-            // exists. On an empty list both writers are left as they are and only the alert is
-            // shown.
+            // Trailers are written only when at least one RT01 record exists. On an empty list both
+            // writers are closed with no trailer and only the alert is shown.
             if (lstRT01Data.Count > 0)
             {
                 objRT04Bank.ChallanCount = iCount.ToString();
@@ -220,10 +219,15 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 // tested in the order written. When no flag is set, it falls back to 2.
                 lstTTUM = new Jalsano.TDS.BusinessLayer.Facade.ChallanFacade().GetTTUMData(Common.ConvertToInt(ddlMonth.SelectedValue), false, Common.ConvertToInt(SessionHelper.Current.FinYear), hdnIsUBI.Value == "1" ? 1 : hdnIsUCO.Value == "1" ? 3 : hdnIsSBP.Value == "1" ? 4 : hdnIsCB.Value == "1" ? 5 : hdnIsKB.Value == "1" ? 6 : hdnIsCBI.Value == "1" ? 7 : hdnIsAB.Value == "1" ? 8 : hdnIsUB.Value == "1" ? 10 : hdnIsSynd.Value == "1" ? 11 : hdnIsOBC.Value == "1" ? 12 : hdnIsCorp.Value == "1" ? 14 : hdnIsJK.Value == "1" ? 15 : hdnIsTMB.Value == "1" ? 16 : hdnIsBOM.Value == "1" ? 17 : 2, ABConcept, VendorBranchcode);
                 double TTUMAmount = 0;
+                foreach (TTUM objTTUM in lstTTUM)
+                {
+                    TTUMAmount += Common.ConvertToDouble(objTTUM.Amount);
+                }
 
                 TTUM objTTUMRecord = new TTUM();
-                // Only one TTUM line is produced: a credit to the account number typed on the
-                // page. The particulars are padded to fixed widths of 30 and 20 characters.
+                // Only one TTUM line is produced: a credit of the fetched total to the account
+                // number typed on the page. The particulars are padded to fixed widths of 30 and
+                // 20 characters.
                 objTTUMRecord.AccountNo = txtAccountNo.Text.Trim();
                 objTTUMRecord.TranType = "C";
                 objTTUMRecord.Date = DateTime.Now.ToString("ddMMyyyy");
@@ -266,11 +270,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
 
                 // Maps each generated file to its History copy. The RT02 and zip names carry a
-                // time (hhmmss, 12-hour clock), so each run keeps its own copy. The TTUM and
+                // time (HHmmss), so each run keeps its own copy. The TTUM and
                 // RT01/RT04 names carry only the date, so a same-day rerun overwrites their
                 // copies.
-                dicOLTASFiles.Add(RT02FileFullPath, historyPath + "\\C7220080290179" + System.DateTime.Now.ToString("ddMMyyhhmmss") + "03.txt");
-                dicOLTASFiles.Add(ChallanLinkTextZipFullPath, historyPath + "\\DedCha_" + System.DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+                dicOLTASFiles.Add(RT02FileFullPath, historyPath + "\\C7220080290179" + System.DateTime.Now.ToString("ddMMyyHHmmss") + "03.txt");
+                dicOLTASFiles.Add(ChallanLinkTextZipFullPath, historyPath + "\\DedCha_" + System.DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
                 dicOLTASFiles.Add(FileFolder, historyPath + "\\TTUM_" + System.DateTime.Now.ToString("ddMMyy") + ".VAL");
                 dicOLTASFiles.Add(RT01RT04FullPath, historyPath + "\\" + System.DateTime.Now.ToString("ddMMyy") + "30.029");
 
@@ -312,6 +316,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             }
             else
             {
+                swRT01RT04Write.Close();
+                swRT02.Close();
                 ShowAlertMessage("No Records to Generate OLTAS and TTUM Files");
             }
 

@@ -90,8 +90,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             System.IO.File.Delete(filenameText);
 
         WriteToLogFile("Step 5");
-        // This writer stays open through the loop and is closed only inside the lstOltas.Count > 0
-        // block. With no rows the file stays open and may stay locked.
+        // This writer stays open through the loop and is closed after the RT02 trailers, or with no
+        // rows, closed empty.
         fileOutput = new StreamWriter(outputFimename);
         //Fetches the data for RT01
 
@@ -181,6 +181,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
             WriteToLogFile("Step 10");
         }
+        else
+        {
+            fileOutput.Close();
+            fileOutput.Dispose();
+        }
 
         WriteToLogFile("Step 11");
         string strOltasDetails = string.Empty;
@@ -209,11 +214,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         TTUMFileName = "TTUM_" + DateTime.Now.ToString("ddMMyy") + ".VAL";
 
         strFolderName = strFolderName + "\\" + TTUMFileName;
-        // Backup names add hhmmss, so runs on the same day keep separate History copies. hh is the
-        // 12-hour clock, so runs twelve hours apart can share a name; Copy with overwrite=true
-        // then replaces the older copy.
-        BkUPFiles.Add(filenameOltas, HistDat + "\\C7220080290179" + DateTime.Now.ToString("ddMMyyhhmmss") + "32.txt");
-        BkUPFiles.Add(zipfileNameTxt, HistDat + "\\DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+        // Backup names add HHmmss, so runs on the same day keep separate History copies.
+        BkUPFiles.Add(filenameOltas, HistDat + "\\C7220080290179" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+        BkUPFiles.Add(zipfileNameTxt, HistDat + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
 
         WriteToLogFile("Step 15");
         if (File.Exists(strFolderName))
@@ -410,10 +413,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         strFolderName = strFolderName + "\\" + TTUMFileName;
 
-        // Only the last part file is backed up, because filenameOltas holds the last batch name.
-        // With no records it is empty, and File.Exists("") is false, so the copy is skipped.
-        BkUPFiles.Add(filenameOltas, HistDat + "\\" + DateTime.Now.ToString("ddMMyyhhmmss") + "32.txt");
-        BkUPFiles.Add(zipfileNameTxt, HistDat + "\\DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+        // The zip holding every part file is backed up.
+        BkUPFiles.Add(outputFimename, HistDat + "\\" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.zip");
+        BkUPFiles.Add(zipfileNameTxt, HistDat + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
         WriteToLogFile("Step 13");
 
         if (File.Exists(strFolderName))
@@ -595,10 +597,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         strFolderName = strFolderName + "\\" + TTUMFileName;
 
-        // As in the CB path, only the last Dtax part is backed up, and under a name ending in
-        // 32.txt.
-        BkUPFiles.Add(filenameOltas, HistDat + "\\" + DateTime.Now.ToString("ddMMyyhhmmss") + "32.txt");
-        BkUPFiles.Add(zipfileNameTxt, HistDat + "\\DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+        // As in the CB path, the zip holding every Dtax part is backed up.
+        BkUPFiles.Add(outputFimename, HistDat + "\\" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.zip");
+        BkUPFiles.Add(zipfileNameTxt, HistDat + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
 
         WriteToLogFile("Step 10 . Setting downloading path.");
 

@@ -154,10 +154,10 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         oltasfile = "TTUM_" + DateTime.Now.ToString("ddMMyy") + ".VAL";
         rootpath = rootpath + @"\" + oltasfile;
 
-        // "hhmmss" is a 12-hour clock with no AM/PM marker. File.Copy below overwrites, so a run
-        // with the same 12-hour stamp replaces the earlier archived copy.
-        OltasPathSBIDic.Add(rt01filepath, historypath + @"\" + "C7220090320053" + DateTime.Now.ToString("ddMMyyhhmmss") + "32.txt");
-        OltasPathSBIDic.Add(challanTextPath, historypath + @"\" + "DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+        // "HHmmss" is a 24-hour clock. File.Copy below overwrites, so a run with the same stamp
+        // replaces the earlier archived copy.
+        OltasPathSBIDic.Add(rt01filepath, historypath + @"\" + "C7220090320053" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+        OltasPathSBIDic.Add(challanTextPath, historypath + @"\" + "DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
         WriteToLogFile("Step8");
         // Each link is shown only when its file exists on disk. A link that is not shown keeps
         // whatever visibility it already had.
@@ -303,8 +303,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         oltasfile = "TTUM_" + DateTime.Now.ToString("ddMMyy") + ".VAL";
         rootpath = rootpath + @"\" + oltasfile;
 
-        OltasPathSBIDic.Add(rt01filepath, historypath + @"\" + "C7220080290179" + DateTime.Now.ToString("ddMMyyhhmmss") + "32.txt");
-        OltasPathSBIDic.Add(challanTextPath, historypath + @"\" + "DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+        OltasPathSBIDic.Add(rt01filepath, historypath + @"\" + "C7220080290179" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+        OltasPathSBIDic.Add(challanTextPath, historypath + @"\" + "DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
         WriteToLogFile("Step 8");
         if (File.Exists(rootpath))
         {
@@ -512,8 +512,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         rootpath = rootpath + @"\" + oltasfile;
 
         // The copy below only happens if a file exists at that path.
-        OltasPathSBIDic.Add(s1, historypath + @"\" + "C7220080290179" + DateTime.Now.ToString("ddMMyyhhmmss") + "32.txt");
-        OltasPathSBIDic.Add(challanTextPath, historypath + @"\" + "DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+        OltasPathSBIDic.Add(s1, historypath + @"\" + "C7220080290179" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+        OltasPathSBIDic.Add(challanTextPath, historypath + @"\" + "DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
         WriteToLogFile("Step 8");
         if (File.Exists(rootpath))
         {

@@ -201,6 +201,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             objRT04Individual.ZAOCode = "722018";
             objRT04Individual.BranchScroll = "I" + txtIndividuals.Text;
         }
+        else
+        {
+            sw.Close();
+            sw.Dispose();
+        }
 
         string details = string.Empty;
         details = details + "OLTAS File " + filename + " is Created by " + SessionHelper.Current.AuthenticationService.AuthenticatedUser.UserName + " on " + System.DateTime.Now.ToString();
@@ -219,11 +224,10 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         filename = "TTUM_" + DateTime.Now.ToString("ddMMyy") + ".VAL";
         upload = upload + @"\" + filename;
-        // History copies carry hhmmss in their names, so reruns on the same day normally keep
-        // separate copies. With the 12-hour clock, two runs twelve hours apart get the same name,
-        // and the later copy overwrites the earlier one.
-        movefileslist.Add(challanfilename, history + @"\C7220180350218" + DateTime.Now.ToString("ddMMyyhhmmss") + "32.txt");
-        movefileslist.Add(zipfileName, history + @"\DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+        // History copies carry HHmmss in their names, so reruns on the same day keep separate
+        // copies. The RT01/RT04 file written above is the one archived.
+        movefileslist.Add(path, history + @"\C7220180350218" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+        movefileslist.Add(zipfileName, history + @"\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
 
         WriteToLogFile("Step 8");
 
@@ -321,7 +325,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         // This name includes the hour and minute, so each run within a day makes a new file,
         // unlike the ddMMyy names.
-        string txtfilename = upload + @"\" + DateTime.Now.ToString("ddMMyyhhmm") + ".txt";
+        string txtfilename = upload + @"\" + DateTime.Now.ToString("ddMMyyHHmm") + ".txt";
 
         if (File.Exists(upload))
         {
@@ -426,6 +430,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             objRT04Individual.ZAOCode = "722044";
             objRT04Individual.BranchScroll = "I" + txtIndividuals.Text;
         }
+        else
+        {
+            sw.Close();
+            sw.Dispose();
+        }
         string details = string.Empty;
         details = details + "OLTAS File " + filename + " is Created by " + SessionHelper.Current.AuthenticationService.AuthenticatedUser.UserName + " on " + System.DateTime.Now.ToString();
         WriteToLogFile("Step 5 details = " + details);
@@ -441,7 +450,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         filename = "TTUM_" + DateTime.Now.ToString("ddMMyy") + ".txt";
         upload = upload + @"\" + filename;
         // Only the zip goes to history here; neither RT file is copied.
-        movefileslist.Add(zipfileName, history + @"\DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+        movefileslist.Add(zipfileName, history + @"\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
 
         WriteToLogFile("Step 8");
 
@@ -594,8 +603,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         filename = "TTUM_" + DateTime.Now.ToString("ddMMyy") + ".VAL";
         upload = upload + @"\" + filename;
         // The history copy keeps only the timestamp and "32.txt", not the "Dtax_" prefix.
-        movefileslist.Add(challanfilename, history + @"\" + DateTime.Now.ToString("ddMMyyhhmmss") + "32.txt");
-        movefileslist.Add(zipfileName, history + @"\DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+        movefileslist.Add(challanfilename, history + @"\" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+        movefileslist.Add(zipfileName, history + @"\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
         WriteToLogFile("Step 8");
         if (File.Exists(upload))
         {

@@ -104,10 +104,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         }
         else
         {
-            // With no header, this border is always 156 wide, even when the rows use the 224
-            // layout.
+            // With no header, this border takes the width of the rows' layout.
             writer.WriteLine("");
-            writer.WriteLine("-".PadRight(156, '-'));
+            writer.WriteLine("-".PadRight(hdnIsAB.Value == "1" || hdnIsBOM.Value == "1" || hdnIsCB.Value == "1" || hdnIsUCO.Value == "1" ? 224 : 156, '-'));
         }
 
         string[] lineValues = null;

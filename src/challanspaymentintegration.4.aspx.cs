@@ -258,8 +258,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 outFileRT02.WriteLine(RT01.ToString());
             }
             WriteToLogFile("Step 7");
-            // With no RT01 records the summary block is skipped, so neither writer is closed here
-            // and both files may stay empty or locked. The status is still set further down.
+            // With no RT01 records the summary block is skipped and both files are closed empty.
+            // The status is still set further down.
             if (listofRT01.Count > 0)
             {
                 WriteToLogFile("Step 8");
@@ -314,6 +314,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 outFileRT02.Dispose();
                 WriteToLogFile("Step 13");
             }
+            else
+            {
+                outFileRT04.Close();
+                outFileRT02.Close();
+            }
 
             WriteToLogFile("Step 14");
             string details = string.Empty;
@@ -336,11 +341,10 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             // with that name is already there.
             path = path + "\\" + fileName;
 
-            // The history names include hhmmss, so repeated runs keep separate copies. hh is a
-            // 12-hour clock, so morning and afternoon runs can collide and overwrite each other.
-            // The RT02 history suffix with TAN enabled is "40.txt", not the live file's "42.txt".
-            zipUrl.Add(rt02FilePath, strHistoryFolder + "\\C7220080290179" + DateTime.Now.ToString("ddMMyyhhmmss") + (isTAN ? "40.txt" : "32.txt"));
-            zipUrl.Add(strOutSideZipFilePath, strHistoryFolder + "\\DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+            // The history names include HHmmss, so repeated runs keep separate copies. The RT02
+            // history suffix follows the live file's.
+            zipUrl.Add(rt02FilePath, strHistoryFolder + "\\C7220080290179" + DateTime.Now.ToString("ddMMyyHHmmss") + (isTAN ? "42.txt" : "32.txt"));
+            zipUrl.Add(strOutSideZipFilePath, strHistoryFolder + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
             WriteToLogFile("Step 16");
             if (File.Exists(path))
             {
@@ -692,7 +696,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 // when the number is wrapped exactly by "^" delimiters.
                 outFileRT02.WriteLine(RT01.ToString().Replace("^I" + strRT1FileNumber + "^", "^I" + this.txtIndividuals.Text + "^").Replace("^C" + strRT1FileNumber + "^", "^C" + this.txtAccountNo.Text + "^"));
             }
-            // The writer is closed even when the list is empty, unlike the UBI method.
+            // The writer is closed even when the list is empty.
             outFileRT02.Close();
             WriteToLogFile("Step 6");
             string details = string.Empty;
@@ -707,8 +711,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             fileName = "TTUM_" + DateTime.Now.ToString("ddMMyy") + ".VAL";
             path = path + "\\" + fileName;
             WriteToLogFile("Step 9");
-            zipUrl.Add(rt02FilePath, strHistoryFolder + "\\C7220090320053" + DateTime.Now.ToString("ddMMyyhhmmss") + "32.txt");
-            zipUrl.Add(strOutSideZipFilePath, strHistoryFolder + "\\DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+            zipUrl.Add(rt02FilePath, strHistoryFolder + "\\C7220090320053" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+            zipUrl.Add(strOutSideZipFilePath, strHistoryFolder + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
 
             if (File.Exists(path))
             {

@@ -212,10 +212,10 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         // the folder.
         textpath = "GEFU_" + DateTime.Now.ToString("ddMMyy") + ".VAL";
         fpath = fpath + "\\" + textpath;
-        // The archive copies use a time-stamped name with a 12-hour clock and no AM/PM mark, so
-        // runs twelve hours apart can overwrite each other; Copy is called with overwrite set.
-        dict.Add(fileName1, filepath5 + "\\C7220080331906" + DateTime.Now.ToString("ddMMyyhhmmss") + "32.txt");
-        dict.Add(fileName, filepath5 + "\\DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+        // The archive copies use a time-stamped name with a 24-hour clock; Copy is called with
+        // overwrite set.
+        dict.Add(fileName1, filepath5 + "\\C7220080331906" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+        dict.Add(fileName, filepath5 + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
         WriteToLogFile("Step 9");
         if (File.Exists(fpath))
         {
@@ -407,8 +407,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         // present.
         textpath = "TTUM_" + DateTime.Now.ToString("ddMMyy") + ".VAL";
         fpath = fpath + "\\" + textpath;
-        dict.Add(fileName1, filepath5 + "\\C7220060360743" + DateTime.Now.ToString("ddMMyyhhmmss") + "35.txt");
-        dict.Add(fileName, filepath5 + "\\DedCha_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".zip");
+        dict.Add(fileName1, filepath5 + "\\C7220060360743" + DateTime.Now.ToString("ddMMyyHHmmss") + "35.txt");
+        dict.Add(fileName, filepath5 + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
         WriteToLogFile("Step 10 . Setting downloading path.");
         if (File.Exists(fpath))
         {

@@ -111,9 +111,9 @@ namespace ChallanPayment.Tests
         [InlineData("hdnIsOBC", "hlnDownloadRT", "01^00001^0510001^07052024^11^0021^200^0001^Head Office^2025-26^92B^1000.00^0.00^40.00^0.00^0.00^1040.00^I6001^",
             "hlnDownloadRT", "04^036^0138^0021^0001^3^1540.00^^0.00^0^0^{t}^^", "DedCha_*.zip")]
         [InlineData("hdnIsKB", "hlnkDownloadRT02", "9000101,0001,Head Office,0021,200,92B,2025-26,1000.00,0.00,40.00,0.00,0.00,1040.00,11,07/05/2024",
-            "hlnkDownloadRT02", "9010202,0102,Anna Nagar,0020,200,94A,2025-26,500.00,50.00,22.00,0.00,0.00,572.00,12,07/05/2024", "*32.txt")]
+            "hlnkDownloadRT02", "9010202,0102,Anna Nagar,0020,200,94A,2025-26,500.00,50.00,22.00,0.00,0.00,572.00,12,07/05/2024", "*32.zip")]
         [InlineData("hdnIsTMB", "hlnkDownloadRT02", "9000101|0001|Head Office|0021|200|92B|2025-26|04-2024|1000.00|0.00|40.00|1040.00|104000|11|07052024",
-            "hlinkDownloadText", null, "*32.txt")]
+            "hlinkDownloadText", null, "*32.zip")]
         [InlineData("hdnIsBOM", "hlnkDownloadRT02", "2024,0001,Head Office,0021,200,92B,2025-26,1000.00,0.00,40.00,1040.00,0510001,11,070524,1",
             "hlinkDownloadText", null, "*32.txt")]
         [InlineData("hdnIsIB", "hlnkDownloadRT02", "5001^0102^Anna Nagar^26QI^94A^04-2024^12^07/05/2024^0510102^500.00^50.00^22.00^572.00",
@@ -127,10 +127,11 @@ namespace ChallanPayment.Tests
         public void GeneratesOltasForPaidChallans(string bank, string link, string record, string link2, string trailer, string history)
         {
             Challans(true);
-            // The remittance zips take every file of their folders; start them empty.
-            if (Directory.Exists(SiteFile("1", "ZonalFiles")))
+            // A remittance file of an earlier day stays out of today's zips.
+            foreach (string folder in new[] { "Interest", "NonInteres" })
             {
-                Directory.Delete(SiteFile("1", "ZonalFiles"), true);
+                Directory.CreateDirectory(SiteFile("1", "ZonalFiles", folder));
+                File.WriteAllText(SiteFile("1", "ZonalFiles", folder, "InterestRemittedFile_010424.txt"), "stale\r\n");
             }
             SitePage page = SitePage.Open(bank);
             page.Post("btnShow");
@@ -138,6 +139,7 @@ namespace ChallanPayment.Tests
             page.Post("btnGenerateOltas", Boxes());
             Assert.Empty(page.Alerts());
             HasLine(page, link, record);
+            Assert.DoesNotContain("stale", Fetch(page, link));
             if (trailer != null)
             {
                 HasLine(page, link2, trailer);
@@ -166,11 +168,11 @@ namespace ChallanPayment.Tests
         [InlineData("hdnIsUBI", "TC", "hlnkDownloadRT02", "01^00002^0510102^#^#^0020^200^0102^Anna Nagar^2025-26^94A^500.00^50.00^22.00^0.00^0.00^572.00^C101^",
             "02^029^0179^0021^I101^{d}^3^1540.00^722008", "C7220080290179*32.txt")]
         [InlineData("hdnIsUBI", "TCE", "hlnDownloadRT", "01^00001^0510001^#^#^0021^200^0001^Head Office^2025-26^92B^1000.00^0.00^40.00^0.00^0.00^1040.00^I101^",
-            "04^029^0660^0020^0001^1^572.00^^0.00^0^0^{d}^^", "C7220080290179*40.txt")]
+            "04^029^0660^0020^0001^1^572.00^^0.00^0^0^{d}^^", "C7220080290179*42.txt")]
         [InlineData("hdnIsSBP", "C", "hlnkDownloadRT02", "01^00002^0510102^#^#^0020^200^0102^Anna Nagar^2025-26^94A^500.00^50.00^22.00^0.00^0.00^572.00^C5001^",
             "02002002^013^0191^C5001^{d}^00001^572.00^00000^0.00^00000^00000", "C7220080290179*32.txt")]
         [InlineData("hdnIsCB", "TC", "hlnkDownloadRT02", "01^00001^0510001^#^#^0021^200^0001^Head Office^2025-26^92B^1000.00^0.00^40.00^0.00^0.00^1040.00^I6001^",
-            null, "*32.txt")]
+            null, "*32.zip")]
         [InlineData("hdnIsCBI", "TC", "hlnkDownloadRT02", "01^00001^0510001#^0021^200^0001^Head Office^2025-26^92B^1000.00^0.00^40.00^0.00^0.00^1040.00^I6001^",
             null, "C7220090320053*32.txt")]
         [InlineData("hdnIsAB", "TC", "hlnkDownloadRT02", "01^00002^0510102^#^#^0020^200^0102^Anna Nagar^2025-26^94A^500.00^50.00^22.00^0.00^0.00^572.00^C5001^2024^1",
@@ -182,7 +184,7 @@ namespace ChallanPayment.Tests
         [InlineData("hdnIsJK", "TC", "hlnkDownloadRT02", "01^04-2024^0021^I6001^0510001^#-#-#^#^0001^92B^1000.00^0.00^40.00^1040.00", null, "DedCha_*.zip")]
         [InlineData("hdnIsJK", "TC", "hlnDownloadRT", "01^00001^0510001^#^#^0021^200^0001^Head Office^2025-26^92B^04-2024^1000.00^0.00^40.00^0.00^0.00^1040.00^I6001^",
             "04^632^0298^0020^0001^1^572.00^^0.00^0^0^{d}^^", "DedCha_*.zip")]
-        [InlineData("hdnIsCorp", "T", "hlnkDownloadRT02", "9020303,0203,Mylapore,0021,200,94C,2025-26,900.00,0.00,0.00,0.00,0.00,900.00,21,07/05/2024", null, "*32.txt")]
+        [InlineData("hdnIsCorp", "T", "hlnkDownloadRT02", "9020303,0203,Mylapore,0021,200,94C,2025-26,900.00,0.00,0.00,0.00,0.00,900.00,21,07/05/2024", null, "*32.zip")]
         public void GeneratesOltasAfterTheChallansAreNumbered(string bank, string steps, string link, string record, string trailer, string history)
         {
             Challans(false);
@@ -259,9 +261,8 @@ namespace ChallanPayment.Tests
             Assert.Equal(new[] { c1, c2, "02^029^0179^0020^C101^" + d + "^1^572.00^", "02^029^0179^0021^I101^" + d + "^1^1040.00^" }, Fetch(page, "hlnkDownloadRT02"));
             Assert.Equal(new[] { c1, c2, "04^029^0660^0020^0001^1^572.00^^0.00^0^0^" + d + "^^", "04^029^0660^0021^0001^1^1040.00^^0.00^0^0^" + d + "^^" },
                 Fetch(page, "hlnDownloadRT"));
-            string ttum = Fetch(page, "hlinkDownloadTTUM").Single();
-            Assert.StartsWith(Acc, ttum);
-            Assert.Contains("Park Road", ttum);
+            // The credit carries the total of the challans sent: 1040.00 + 572.00.
+            Assert.Equal(Acc.PadRight(16) + "C" + DateTime.Now.ToString("ddMMyyyy") + "Park Road".PadRight(50) + "000000000000161200", Fetch(page, "hlinkDownloadTTUM").Single());
             Assert.Empty(Fetch(page, "hlinkDownloadText"));
             History("C7220080290179*03.txt");
             History("DedCha_*.zip");
@@ -296,6 +297,22 @@ namespace ChallanPayment.Tests
             page.Post("btnGenerateOltas", Boxes());
             Assert.Equal(new[] { "01^00001^0510001^07052024^15^0020^200^0001^Head Office^2025-26^94A^70.00^0.00^0.00^0.00^0.00^70.00^TXN1^C5001^" },
                 Fetch(page, "hlnkDownloadRT02"));
+        }
+
+        /// <summary>A run that finds no challan to send leaves none of its files open.</summary>
+        [Theory]
+        [InlineData("hdnIsSBP", "btnGenerateOltas")]
+        [InlineData("hdnIsJK", "btnGenerateOltas")]
+        [InlineData("hdnIsUBI", "btnGenerateOltas")]
+        [InlineData("hdnIsUBI", "btnGenerateFiles")]
+        public void RunsWithNothingToSendReleaseTheirFiles(string bank, string button)
+        {
+            Challans(true);
+            TestDb.Execute("UPDATE challan SET oltas_generated = true");
+            SitePage page = SitePage.Open(bank);
+            page.Post("btnShow");
+            page.Post(button, Boxes());
+            Assert.Empty(SitePage.OpenFiles());
         }
     }
 }

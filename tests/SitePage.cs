@@ -184,6 +184,20 @@ namespace ChallanPayment.Tests
             return href == null ? null : HttpUtility.HtmlDecode(href);
         }
 
+        /// <summary>The files under the site's UserFiles that the site process holds open.</summary>
+        public static string[] OpenFiles()
+        {
+            string pid = System.IO.File.ReadAllText(System.IO.Path.Combine(Environment.GetEnvironmentVariable("RUN_DIR"), "mono.pid")).Trim();
+            var find = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("find", "/proc/" + pid + "/fd -lname *UserFiles* -printf %l\\n")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            string output = find.StandardOutput.ReadToEnd();
+            find.WaitForExit();
+            return Lines(System.Text.Encoding.UTF8.GetBytes(output));
+        }
+
         public bool Shows(string id)
         {
             return Regex.IsMatch(Html, "id=\"ctl00_ContentPlaceHolder1_" + id + "\"");

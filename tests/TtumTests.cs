@@ -156,6 +156,13 @@ namespace ChallanPayment.Tests
             Assert.Equal("2:1:false:501|2:1:true:502|3:2:false:503", TestDb.Scalar(
                 @"SELECT string_agg(branch_id || ':' || section_id || ':' || is_company || ':' || challan_no, '|' ORDER BY challan_no)
                   FROM challan WHERE transaction_no = 'TXN77' AND challan_date = '2024-04-15'"));
+
+            // SBP needs no TTUM, but the transaction number and date all the same.
+            Challans(false);
+            page = ShowDetail("hdnIsSBP");
+            page.Post("btnCreate", new Dictionary<string, string> { { "txtTransactionNo", "" }, { "txtTransactionDate", "" } });
+            Assert.Contains("Please specify the Transaction No and Transaction Date", page.Alerts());
+            Assert.Equal(0L, TestDb.Scalar("SELECT count(*) FROM challan WHERE challan_no IS NOT NULL AND challan_no <> '500'"));
         }
 
         private static List<string> Labels(SitePage page, string id)

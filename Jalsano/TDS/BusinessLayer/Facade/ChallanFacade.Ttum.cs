@@ -10,9 +10,10 @@ namespace Jalsano.TDS.BusinessLayer.Facade
     public partial class ChallanFacade
     {
         /// <summary>
-        /// Per branch, form type and month of the month's unnumbered challans, one TTUM debit: the
-        /// branch's parking account, branch code (Particular1), form type (Particular2), month
-        /// number (MonthYear) and the summed amount as "0.00" text.
+        /// Per branch, form type and month of the month's unnumbered challans (when flag), else of
+        /// its numbered ones not yet sent in an OLTAS file, one TTUM debit: the branch's parking
+        /// account, branch code (Particular1), form type (Particular2), month number (MonthYear)
+        /// and the summed amount as "0.00" text.
         /// </summary>
         public List<TTUM> GetTTUMData(int month, bool flag, int finYear, int bankCode, bool abConcept, string vendorBranchCode)
         {
@@ -20,7 +21,8 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                        SUM(c.income_tax + c.surcharge + c.cess) AS amount
                 FROM challan c JOIN branch b ON b.branch_id = c.branch_id JOIN section s ON s.section_id = c.section_id
                      LEFT JOIN branch_account a ON a.branch_id = c.branch_id AND a.form_type = s.form_type
-                WHERE c.month = @month AND c.fin_year = @year AND c.challan_no IS NULL
+                WHERE c.month = @month AND c.fin_year = @year AND " +
+                    (flag ? "c.challan_no IS NULL" : "c.challan_no IS NOT NULL AND NOT c.oltas_generated") + @"
                 GROUP BY c.branch_id, b.branch_code, s.form_type, c.month, a.account_no
                 ORDER BY b.branch_code, s.form_type",
                 "month", month, "year", finYear);
