@@ -16,6 +16,15 @@ namespace Jalsano.TDS.BusinessLayer.Facade
             WHERE c.fin_year = @year";
 
         /// <summary>
+        /// The challans a pass takes: the unnumbered ones when forTTUM, else the numbered ones not
+        /// yet sent in an OLTAS file.
+        /// </summary>
+        private static string ChallansToSend(bool forTTUM)
+        {
+            return forTTUM ? "c.challan_no IS NULL" : "c.challan_no IS NOT NULL AND NOT c.oltas_generated";
+        }
+
+        /// <summary>
         /// An RT01 per challan of the month: the unnumbered ones when forTTUM, else the numbered
         /// ones not yet sent in an OLTAS file. The scroll (RT1FileNumber) is "C" for company
         /// challans (major head 0020) or "I" (0021), followed by the current RT file number.
@@ -23,7 +32,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         public List<RT01> GetRT01Data(int month, bool forTTUM, bool flag, int bankCode, string staffBranchCode, string opBranchCode, bool abConcept, string vendorBranchCode)
         {
             return ToRT01List(DataAccess.Table(RT01Select + " AND c.month = @month AND " +
-                (forTTUM ? "c.challan_no IS NULL" : "c.challan_no IS NOT NULL AND NOT c.oltas_generated") + " ORDER BY c.id",
+                ChallansToSend(forTTUM) + " ORDER BY c.id",
                 "year", Common.ConvertToInt(SessionHelper.Current.FinYear), "month", month));
         }
 

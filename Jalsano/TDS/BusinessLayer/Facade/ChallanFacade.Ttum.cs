@@ -21,8 +21,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                        SUM(c.income_tax + c.surcharge + c.cess) AS amount
                 FROM challan c JOIN branch b ON b.branch_id = c.branch_id JOIN section s ON s.section_id = c.section_id
                      LEFT JOIN branch_account a ON a.branch_id = c.branch_id AND a.form_type = s.form_type
-                WHERE c.month = @month AND c.fin_year = @year AND " +
-                    (flag ? "c.challan_no IS NULL" : "c.challan_no IS NOT NULL AND NOT c.oltas_generated") + @"
+                WHERE c.month = @month AND c.fin_year = @year AND " + ChallansToSend(flag) + @"
                 GROUP BY c.branch_id, b.branch_code, s.form_type, c.month, a.account_no
                 ORDER BY b.branch_code, s.form_type",
                 "month", month, "year", finYear);
