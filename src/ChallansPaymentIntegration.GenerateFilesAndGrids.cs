@@ -653,10 +653,10 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         selectedPageIndex.Value = currPageIndex.ToString();
 
-        LoadAllUsersPaged(currPageIndex, requestedPageSize);
+        LoadTempChallansPaged(currPageIndex, requestedPageSize);
         txtGoToPage1.Text = currPageIndex.ToString();
         UpdateSelectUnselect();
-        UpdateStatus1(currPageIndex, totalRowCount, requestedPageSize); // update status client ui control
+        UpdateTempChallanStatus(currPageIndex, totalRowCount, requestedPageSize); // update status client ui control
     }
 
     protected void btnFirst1_Click(object sender, EventArgs e)
@@ -667,9 +667,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         int totalRowCount = new ChallanFacade().GetTempChallanDetailCount();
 
         selectedPageIndex.Value = "1";
-        LoadAllUsersPaged(1, pageSize);
+        LoadTempChallansPaged(1, pageSize);
         UpdateSelectUnselect();
-        UpdateStatus1(1, totalRowCount, pageSize);  // update status client ui control
+        UpdateTempChallanStatus(1, totalRowCount, pageSize);  // update status client ui control
     }
 
     protected void btnPrevious1_Click(object sender, EventArgs e)
@@ -691,9 +691,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             return;
 
         selectedPageIndex.Value = currPageIndex.ToString();
-        LoadAllUsersPaged(currPageIndex, pageSize);
+        LoadTempChallansPaged(currPageIndex, pageSize);
         UpdateSelectUnselect();
-        UpdateStatus1(currPageIndex, totalRowCount, pageSize);  // update status client ui control
+        UpdateTempChallanStatus(currPageIndex, totalRowCount, pageSize);  // update status client ui control
     }
 
     protected void txtGoToPage1_TextChanged(object sender, EventArgs e)
@@ -728,9 +728,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             currPageIndex = requestedPageIndex;
 
         selectedPageIndex.Value = currPageIndex.ToString();
-        LoadAllUsersPaged(currPageIndex, pageSize);
+        LoadTempChallansPaged(currPageIndex, pageSize);
         UpdateSelectUnselect();
-        UpdateStatus1(currPageIndex, totalRowCount, pageSize);  // update status client ui control
+        UpdateTempChallanStatus(currPageIndex, totalRowCount, pageSize);  // update status client ui control
     }
 
     protected void btnNext1_Click(object sender, EventArgs e)
@@ -746,9 +746,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             return;
 
         selectedPageIndex.Value = currPageIndex.ToString();
-        LoadAllUsersPaged(currPageIndex, pageSize);
+        LoadTempChallansPaged(currPageIndex, pageSize);
         UpdateSelectUnselect();
-        UpdateStatus1(currPageIndex, totalRowCount, pageSize);  // update status client ui control
+        UpdateTempChallanStatus(currPageIndex, totalRowCount, pageSize);  // update status client ui control
     }
 
     protected void btnLast1_Click(object sender, EventArgs e)
@@ -760,9 +760,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         ((totalRowCount % pageSize) > 0 ? 1 : 0);
 
         selectedPageIndex.Value = totalPage.ToString();
-        LoadAllUsersPaged(totalPage, pageSize);
+        LoadTempChallansPaged(totalPage, pageSize);
         UpdateSelectUnselect();
-        UpdateStatus1(totalPage, totalRowCount, pageSize);  // update status client ui control
+        UpdateTempChallanStatus(totalPage, totalRowCount, pageSize);  // update status client ui control
     }
     #region Methods
 

@@ -91,11 +91,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 WriteToLogFile("BranchFolder : " + folder);
                 CreateFolder(folder);
             }
-            string finalBankFIle = string.Empty;
+            string finalBankFile = string.Empty;
             WriteToLogFile("Step 1");
             if (hdnIsUBI.Value == "1")
             {
-                finalBankFIle = folder + "\\" + "C7220080290179" + DateTime.Now.ToString("ddMMyy") + "32.txt";
+                finalBankFile = folder + "\\" + "C7220080290179" + DateTime.Now.ToString("ddMMyy") + "32.txt";
             }
             // This is a bare file name with no folder. The UBI path appends it to the folder
             // further down, and for UBI the TTUM name replaces it before it goes into the run
@@ -107,12 +107,12 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             string finalSummaryFile = folder + "\\" + "VendorSummary_" + DateTime.Now.ToString("ddMMyy") + ".txt";
             WriteToLogFile("Step 3 === " + finalSummaryFile);
             string bankfinalFile = "";
-            string bankfinalFilel = "";
+            string bankfinalZipFile = "";
             if (hdnIsUBI.Value == "1")
             {
                 WriteToLogFile("Step 4");
                 bankfinalFile = folder + "\\" + "DedCha_" + DateTime.Now.ToString("ddMMyy") + ".txt";
-                bankfinalFilel = folder + "\\" + "DedCha_" + DateTime.Now.ToString("ddMMyy") + ".zip";
+                bankfinalZipFile = folder + "\\" + "DedCha_" + DateTime.Now.ToString("ddMMyy") + ".zip";
                 using (StreamWriter sw = new StreamWriter(bankfinalFile))
                 {
                     foreach (string s in new List<string>())
@@ -144,7 +144,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 // The text file has to be written and closed before it can be added to the zip. It
                 // is deleted right after the zip is saved, so only the zip is kept.
                 zip.AddFile(bankfinalFile, "");
-                zip.Save(bankfinalFilel);
+                zip.Save(bankfinalZipFile);
                 zip.Dispose();
                 // From here on `folder` holds the full path of the RT01/RT04 file, not a
                 // directory. The writer below and the download link both depend on this.
@@ -155,9 +155,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 {
                     File.Delete(folder);
                 }
-                if (File.Exists(finalBankFIle))
+                if (File.Exists(finalBankFile))
                 {
-                    File.Delete(finalBankFIle);
+                    File.Delete(finalBankFile);
                 }
                 if (File.Exists(bankfinalFile))
                 {
@@ -171,7 +171,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 // Both writers are opened before it is known whether any records exist. When the
                 // list is empty, the else branch closes them, which leaves empty files on disk.
                 StreamWriter sw = new StreamWriter(folder);
-                StreamWriter swToGenerate = new StreamWriter(finalBankFIle);
+                StreamWriter swToGenerate = new StreamWriter(finalBankFile);
                 List<RT01> lstRT01Data = null;
                 string strCIN = "";
                 lstRT01Data = new ChallanFacade().GetRT01Data(Common.ConvertToInt(ddlMonth.SelectedValue), false, true, hdnIsUBI.Value == "1" ? 1 : 2, string.Empty, string.Empty, ABConcept, VendorBranchcode);
@@ -317,34 +317,34 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                         WriteToLogFile("Step 27");
                         // History copies use a ddMMyyHHmmss stamp. The TTUM copy has only the day,
                         // so a second run on the same day overwrites it.
-                        files.Add(finalBankFIle, history + "\\" + "C7220080290179" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
-                        files.Add(bankfinalFilel, history + "\\" + "DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
+                        files.Add(finalBankFile, history + "\\" + "C7220080290179" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+                        files.Add(bankfinalZipFile, history + "\\" + "DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
                         files.Add(BranchFolder, history + "\\" + "TTUM_" + DateTime.Now.ToString("ddMMyy") + ".VAL");
                         WriteToLogFile("Step 28");
                     }
                     else
                     {
                         WriteToLogFile("Step 29");
-                        files.Add(finalBankFIle, history + "\\" + "0261632" + DateTime.Now.ToString("ddMMyyHHmmss") + ".OLT");
+                        files.Add(finalBankFile, history + "\\" + "0261632" + DateTime.Now.ToString("ddMMyyHHmmss") + ".OLT");
                         files.Add(finalSummaryFile, history + "\\" + "VendorSummary_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".txt");
                         WriteToLogFile("Step 30");
                     }
                     WriteToLogFile("Step 31");
-                    if (File.Exists(finalBankFIle))
+                    if (File.Exists(finalBankFile))
                     {
-                        WriteToLogFile("Step 32 : " + finalBankFIle);
+                        WriteToLogFile("Step 32 : " + finalBankFile);
                         // The download page gets the file path only in encrypted form with Key,
                         // never as plain text.
-                        hlnkDownloadRT02.NavigateUrl = "..\\Download\\Download.aspx?URL=" + BasePage.Encrypt_Query_String_Others(finalBankFIle, Key, false);
+                        hlnkDownloadRT02.NavigateUrl = "..\\Download\\Download.aspx?URL=" + BasePage.Encrypt_Query_String_Others(finalBankFile, Key, false);
                         hlnkDownloadRT02.Text = "Download RT01&RT02 File";
                         hlnkDownloadRT02.Visible = true;
                     }
                     if (hdnIsUBI.Value == "1")
                     {
-                        if (File.Exists(bankfinalFilel))
+                        if (File.Exists(bankfinalZipFile))
                         {
-                            WriteToLogFile("Step 33 : " + bankfinalFilel);
-                            hlinkDownloadText.NavigateUrl = "..\\Download\\Download.aspx?URL=" + BasePage.Encrypt_Query_String_Others(bankfinalFilel, Key, false);
+                            WriteToLogFile("Step 33 : " + bankfinalZipFile);
+                            hlinkDownloadText.NavigateUrl = "..\\Download\\Download.aspx?URL=" + BasePage.Encrypt_Query_String_Others(bankfinalZipFile, Key, false);
                             hlinkDownloadText.Text = "Download Challan Deduction Link Text file";
                             hlinkDownloadText.Visible = true;
                         }

@@ -190,12 +190,12 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             DataTable dtTTUMMonth = new ChallanFacade().GetTTUMMonthList(hdnIsUBI.Value == "1" ? 1 : hdnIsUCO.Value =="1" ? 3 : hdnIsSBP.Value =="1" ? 4 : hdnIsCB.Value == "1" ? 5 : hdnIsKB.Value == "1" ? 6 : hdnIsCBI.Value == "1" ? 7 : hdnIsAB.Value == "1" ? 8 : hdnIsUB.Value == "1" ? 10 : hdnIsSynd.Value == "1" ? 11 : hdnIsOBC.Value == "1" ? 12 : hdnIsCorp.Value == "1" ? 14 : hdnIsJK.Value == "1" ? 15 : hdnIsTMB.Value == "1" ? 16 : hdnIsBOM.Value == "1" ? 17 : 2, ABConcept, StaffBranchCode, VendorBranchcode);
             WriteToLogFile("After GetTTUMMonthList()");
 
-            double totAmt3=0;
+            double totalAmount=0;
             if (hdnIsCB.Value == "1")
             {
                 // Only TTUM rows with a matching pending-month row (same branch, form type and
                 // month key) survive this inner join. Rows for months not in dtTTUMMonth are left
-                // out of the file and out of totAmt3.
+                // out of the file and out of totalAmount.
                 List<TTUMEXCEL> tEx = (from tt in TTUMList
                                        join t in dtTTUMMonth.AsEnumerable()
                                        on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)).ToString() }
@@ -226,7 +226,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 // template must exist in the Templates folder.
                 System.IO.File.Copy(ReportDesignPath, Folder, true);
 
-                totAmt3 = 0;
+                totalAmount = 0;
                 WriteExcel(dstFileGenerateSuccess, Folder, colname);
             }
             else if (hdnIsSynd.Value == "1")
@@ -264,12 +264,12 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                                                Particular2 = tt.Particular2,
                                                Amount = tt.Amount
                                            }).ToList<TTUM>();
-                totAmt3 = 0;
+                totalAmount = 0;
                 foreach (TTUM t in TTUMSyndList)
                 {
                     // The total is added before the line is written, so the trailer sums every
                     // entry.
-                    totAmt3 += Common.ConvertToDouble(t.Amount);
+                    totalAmount += Common.ConvertToDouble(t.Amount);
                     // Each entry is written as a debit line for the branch account, followed by a
                     // matching credit line.
                     swriter.WriteLine("203" + t.AccountNo.ToString().PadRight(16, ' ') +
@@ -301,13 +301,13 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                         );
                 }
                 // The trailer count is the number of entries, not lines. Each entry wrote two
-                // lines, so the count is half the line total. The amount is totAmt3 with two
+                // lines, so the count is half the line total. The amount is totalAmount with two
                 // decimals and the point removed, padded to 15.
                 swriter.WriteLine("3" +
                                 TTUMSyndList.Count.ToString().PadLeft(9, '0') +
-                                totAmt3.ToString("0.00").Replace(".", "").PadLeft(15, '0') +
+                                totalAmount.ToString("0.00").Replace(".", "").PadLeft(15, '0') +
                                 TTUMSyndList.Count.ToString().PadLeft(9, '0') +
-                                totAmt3.ToString("0.00").Replace(".", "").PadLeft(15, '0'));
+                                totalAmount.ToString("0.00").Replace(".", "").PadLeft(15, '0'));
 
                 swriter.Close();
                 swriter.Dispose();
@@ -337,10 +337,10 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                                               Amount = tt.Amount
                                           }).ToList<TTUM>();
                 DateTime GenerateDate;
-                totAmt3 = 0;
+                totalAmount = 0;
                 foreach (TTUM t in TTUMOBCList)
                 {
-                    totAmt3 += Common.ConvertToDouble(t.Amount);
+                    totalAmount += Common.ConvertToDouble(t.Amount);
                     // MonthYear holds "MMYY", so "0724" becomes the first day of month 07 in 2024.
                     // It is only used to print the month name and year in the narration.
                     GenerateDate = Common.ConvertToDateTime("01/" + t.MonthYear.Substring(0, 2) + "/20" + t.MonthYear.Substring(2, 2));
@@ -348,7 +348,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 }
                 // One closing credit line carries the sum of all debits, posted to the account
                 // typed on the page.
-                swriter.WriteLine(txtAccountNo.Text.ToString() + "|9996|INR|" + totAmt3.ToString("0.00") + "|C|9996-Credit|" + ' ');
+                swriter.WriteLine(txtAccountNo.Text.ToString() + "|9996|INR|" + totalAmount.ToString("0.00") + "|C|9996-Credit|" + ' ');
                 swriter.Close();
                 swriter.Dispose();
 
@@ -378,11 +378,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                                                     t.Field<string>("MONTHYEAR").Substring(2),
                                              Amount = tt.Amount
                                          }).ToList<TTUM>();
-                totAmt3 = 0;
+                totalAmount = 0;
                 string particular2 = string.Empty;
                 foreach (TTUM t in TTUMKBList)
                 {
-                    totAmt3 += Common.ConvertToDouble(t.Amount);
+                    totalAmount += Common.ConvertToDouble(t.Amount);
                     // Only the last entry's narration is kept, and it is reused on the closing
                     // credit line.
                     particular2 = t.Particular2;
@@ -398,7 +398,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 // both are padded to 8.
                 trans.Particular1 = hdnIsKB.Value == "1" || hdnIsCorp.Value == "1" ? "001".PadRight(8, ' ') : ConfigurationManager.AppSettings["TODP"] != null ? ConfigurationManager.AppSettings["TODP"].PadRight(8, ' ') : "7101".PadRight(8, ' ');
                 trans.Particular2 = hdnIsKB.Value == "1" || hdnIsCorp.Value == "1" ? "eTDS" : hdnIsAB.Value == "1" ? "eTds 281" : particular2;
-                trans.Amount = totAmt3.ToString("0.00");
+                trans.Amount = totalAmount.ToString("0.00");
                 swriter.WriteLine(trans.ToStringKB(hdnIsKB.Value == "1" ? 6 : hdnIsUCO.Value == "1" ? 3 : hdnIsCorp.Value == "1" ? 14 : 8));
 
                 swriter.Close();
@@ -429,11 +429,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                                               Particular2 = "eTDS Dr",
                                               Amount = tt.Amount
                                           }).ToList<TTUM>();
-                totAmt3 = 0;
+                totalAmount = 0;
                 foreach (TTUM t in TTUMCBIList)
                 {
-                    totAmt3 += Common.ConvertToDouble(t.Amount);
-                    // The point is stripped after the amount has been added to totAmt3, because
+                    totalAmount += Common.ConvertToDouble(t.Amount);
+                    // The point is stripped after the amount has been added to totalAmount, because
                     // the stripped string no longer parses as the original value. Keep this order.
                     t.Amount = t.Amount.Replace(".", "").PadLeft(16, '0');
                     swriter.WriteLine(t.ToStringCBI());
@@ -448,7 +448,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 // The total is turned into a pointless amount with two decimal digits. 1234.5
                 // becomes "12345" + "0", and 1234 becomes "123400". The result is then padded to
                 // 16.
-                string t1 = totAmt3.ToString();
+                string t1 = totalAmount.ToString();
                 string[] str = t1.Split('.');
                 string strFinal = "";
                 if (str.Length > 1)
@@ -497,11 +497,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                                               Particular2 = tt.Particular2.Trim(),
                                               Amount = tt.Amount
                                           }).ToList<TTUM>();
-                totAmt3 = 0;
+                totalAmount = 0;
                 string particular2 = string.Empty;
                 foreach (TTUM t in TTUMSGBList)
                 {
-                    totAmt3 += Common.ConvertToDouble(t.Amount);
+                    totalAmount += Common.ConvertToDouble(t.Amount);
                     // The credit line reuses the month text of the first entry only.
                     if (particular2 == string.Empty)
                     {
@@ -516,7 +516,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 // In this layout the Date field carries fixed narration text, not a date.
                 trans.Date = "TDS PARKING ACCOUNT HO";
                 trans.MonthYear = particular2;
-                trans.Amount = totAmt3.ToString("0.00");
+                trans.Amount = totalAmount.ToString("0.00");
                 swriter.WriteLine(trans.ToStringKGSGB());
 
                 swriter.Close();
@@ -529,7 +529,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
                 swriter = new StreamWriter(Folder);
                 // Each entry is followed at once by its own credit line, and no single closing
-                // total line is written, so totAmt3 stays 0 here.
+                // total line is written, so totalAmount stays 0 here.
                 List<TTUM> TTUMJKList = (from tt in TTUMList
                                          join t in dtTTUMMonth.AsEnumerable()
                                          on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)).ToString() }
@@ -548,7 +548,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                                              Particular2 = tt.Particular2.PadRight(20),
                                              Amount = tt.Amount
                                          }).ToList<TTUM>();
-                totAmt3 = 0;
+                totalAmount = 0;
                 string filName = "";
                 foreach (TTUM t in TTUMJKList)
                 {
@@ -589,11 +589,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                      Amount = Convert.ToDouble(tt.Amount).ToString("0")
                  }).ToList<TTUM>();
 
-                totAmt3 = 0;
+                totalAmount = 0;
                 string particular2 = string.Empty;
                 foreach (TTUM t in TTUMTMBList)
                 {
-                    totAmt3 += Common.ConvertToDouble(t.Amount);
+                    totalAmount += Common.ConvertToDouble(t.Amount);
                     // The narration of the last entry is carried onto the closing credit line.
                     particular2 = t.Particular2;
                     swriter.WriteLine(t.ToStringTMB());
@@ -605,7 +605,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 trans.Particular1 = "";
                 trans.Particular2 = particular2;
                 // The credit total is printed without decimals, matching the rounded debit lines.
-                trans.Amount = totAmt3.ToString("0");
+                trans.Amount = totalAmount.ToString("0");
                 swriter.WriteLine(trans.ToStringTMB());
 
                 swriter.Close();
@@ -636,10 +636,10 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                                               Particular2 = tt.Particular2.PadRight(20),
                                               Amount = tt.Amount
                                           }).ToList<TTUM>();
-                totAmt3 = 0;
+                totalAmount = 0;
                 foreach (TTUM t in TTUMUBIList)
                 {
-                    totAmt3 += Common.ConvertToDouble(t.Amount);
+                    totalAmount += Common.ConvertToDouble(t.Amount);
                     // The point is stripped and the amount padded to 18, after the amount has been
                     // added to the total. Changing this order would sum the wrong values.
                     t.Amount = t.Amount.Replace(".", "").PadLeft(18, '0');
@@ -657,7 +657,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 trans.Particular2 = trans.Particular2.PadRight(20);
                 // The same two-decimal conversion as the hdnIsCBI branch: 99.9 becomes "9990". The
                 // result is padded to 18 for this layout.
-                string t1 = totAmt3.ToString();
+                string t1 = totalAmount.ToString();
                 string[] str = t1.Split('.');
                 string strFinal = "";
                 if (str.Length > 1)

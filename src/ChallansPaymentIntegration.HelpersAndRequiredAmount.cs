@@ -41,11 +41,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             rptTempChallan.DataBind();
             selectedPageIndex.Value = "1";
             selectedPageSize.Value = "10";
-            WriteToLogFile("Before UpdateStatus1");
+            WriteToLogFile("Before UpdateTempChallanStatus");
             // Paging state starts at page 1 with size 10, matching the GetTempChallanDetails(1,
             // 10) call above.
-            UpdateStatus1(1, new ChallanFacade().GetTempChallanDetailCount(), 10);
-            WriteToLogFile("After UpdateStatus1");
+            UpdateTempChallanStatus(1, new ChallanFacade().GetTempChallanDetailCount(), 10);
+            WriteToLogFile("After UpdateTempChallanStatus");
         }
         else
         {
@@ -97,7 +97,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     }
     private void CreateChallan()
     {
-        Boolean isTempEnable = ConfigurationManager.AppSettings["EnableTan"] != null ? ConfigurationManager.AppSettings["EnableTan"] == "1" ? true : false : false;
+        Boolean isEnableTan = ConfigurationManager.AppSettings["EnableTan"] != null ? ConfigurationManager.AppSettings["EnableTan"] == "1" ? true : false : false;
         for (int count = 0; count < rptBulkChallan.Items.Count; count++)
         {
             // The first argument is true for the listed bank flags; the second picks a bank code
@@ -106,7 +106,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             string MinChallanNo = new ChallanFacade().CreateChallanForNull((hdnIsUBI.Value == "1" || hdnIsUCO.Value == "1" || hdnIsCB.Value == "1" ||
                 hdnIsSBP.Value == "1" || hdnIsAB.Value == "1" || hdnIsCBI.Value == "1" || hdnIsSynd.Value == "1" || hdnIsOBC.Value == "1"
                 || hdnIsCorp.Value == "1" || hdnIsJK.Value == "1"), hdnIsIB.Value == "1" ? 1 : hdnIsUCO.Value == "1" ? 3 : hdnIsSBP.Value == "1" ? 4 :
-                hdnIsCB.Value == "1" ? 5 : hdnIsCBI.Value == "1" ? 7 : hdnIsAB.Value == "1" ? 8 : hdnIsUBI.Value == "1" && isTempEnable != false ? 9 :
+                hdnIsCB.Value == "1" ? 5 : hdnIsCBI.Value == "1" ? 7 : hdnIsAB.Value == "1" ? 8 : hdnIsUBI.Value == "1" && isEnableTan != false ? 9 :
                 hdnIsUB.Value == "1" ? 10 : hdnIsSynd.Value == "1" ? 11 : hdnIsOBC.Value == "1" ? 12 : hdnIsCorp.Value == "1" ? 14 : hdnIsJK.Value == "1" ? 15  : 2);
 
             Label lblChallanNo = (Label)rptBulkChallan.Items[count].FindControl("lblChallanNo");
@@ -124,7 +124,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     private void showTempChallan()
     {
         WriteToLogFile("===  showTempChallan() START ===");
-        Boolean isTempEnable = ConfigurationManager.AppSettings["EnableTan"] != null ? ConfigurationManager.AppSettings["EnableTan"] == "1" ? true : false : false;
+        Boolean isEnableTan = ConfigurationManager.AppSettings["EnableTan"] != null ? ConfigurationManager.AppSettings["EnableTan"] == "1" ? true : false : false;
         int result = 0;
         WriteToLogFile("Step 1 Before GetAutoChallanCount()");
         // A month that already has auto challans is not imported again; the user is sent to Show
@@ -143,7 +143,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         // Bank code chosen by the first matching flag, with 2 as the fallback. UBI gives 1 when
         // EnableTan is off and 9 when it is on, so the UBI test must stay ahead of the other flags
         // in both positions. Unchecked types are passed as 0, not omitted.
-        result = new TextImportFacade().SaveChallaninTemp(Convert.ToInt32(ddlMonth.SelectedValue), Common.ConvertToInt(SessionHelper.Current.FinYear), type1, type2, type3, hdnIsUBI.Value == "1" && !isTempEnable ? 1 : hdnIsIB.Value == "1" ? 2 : hdnIsUCO.Value == "1" ? 3 : hdnIsSBP.Value == "1" ? 4 : hdnIsCB.Value == "1" ? 5 : hdnIsKB.Value == "1" ? 6 : hdnIsCBI.Value == "1" ? 7 : hdnIsAB.Value == "1" ? 8 : hdnIsUBI.Value == "1" && isTempEnable != false ? 9 : hdnIsUB.Value == "1" ? 10 : hdnIsSynd.Value == "1" ? 11 : hdnIsOBC.Value == "1" ? 12 : hdnIsCorp.Value == "1" ? 14 : hdnIsJK.Value == "1" ? 15 : hdnIsTMB.Value == "1" ? 16 :  hdnIsBOM.Value == "1" ? 17: 2, ABConcept, VendorBranchcode);
+        result = new TextImportFacade().SaveChallaninTemp(Convert.ToInt32(ddlMonth.SelectedValue), Common.ConvertToInt(SessionHelper.Current.FinYear), type1, type2, type3, hdnIsUBI.Value == "1" && !isEnableTan ? 1 : hdnIsIB.Value == "1" ? 2 : hdnIsUCO.Value == "1" ? 3 : hdnIsSBP.Value == "1" ? 4 : hdnIsCB.Value == "1" ? 5 : hdnIsKB.Value == "1" ? 6 : hdnIsCBI.Value == "1" ? 7 : hdnIsAB.Value == "1" ? 8 : hdnIsUBI.Value == "1" && isEnableTan != false ? 9 : hdnIsUB.Value == "1" ? 10 : hdnIsSynd.Value == "1" ? 11 : hdnIsOBC.Value == "1" ? 12 : hdnIsCorp.Value == "1" ? 14 : hdnIsJK.Value == "1" ? 15 : hdnIsTMB.Value == "1" ? 16 :  hdnIsBOM.Value == "1" ? 17: 2, ABConcept, VendorBranchcode);
         WriteToLogFile("Step 3 After SaveChallaninTemp().. result : " + result);
         if (result > 0)
         {
@@ -228,11 +228,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             ShowAlertMessage("No Records to Show");
         }
     }
-    private void CreateFolder(string fielPath)
+    private void CreateFolder(string folderPath)
     {
-        if (!(System.IO.Directory.Exists(fielPath)))
+        if (!(System.IO.Directory.Exists(folderPath)))
         {
-            System.IO.Directory.CreateDirectory(fielPath);
+            System.IO.Directory.CreateDirectory(folderPath);
         }
     }
     /// <summary>
@@ -488,7 +488,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
     protected void btnRequiredAmount_Click(object sender, EventArgs e)
     {
-        Boolean isTempEnable = ConfigurationManager.AppSettings["EnableTan"] != null ? ConfigurationManager.AppSettings["EnableTan"] == "1" ? true : false : false;
+        Boolean isEnableTan = ConfigurationManager.AppSettings["EnableTan"] != null ? ConfigurationManager.AppSettings["EnableTan"] == "1" ? true : false : false;
         string strPath=Server.MapPath("~");
         string finYearDir = SessionHelper.Current.FinYear;
         // Builds the folder label from the starting year, for example "2019" gives "2019-20".
@@ -496,7 +496,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         string finyear = finYearDir+"-"+ Convert.ToString(Convert.ToInt32(finYearDir) + 1).Substring(2);       
         // The bank code chain here must match the one passed to SaveChallaninTemp, or the required
         // amounts would be read for a different bank code than the one used when saving.
-        DataTable dt = new ChallanFacade().GetRequiredAmount(Common.ConvertToInt(ddlMonth.SelectedValue), hdnIsUBI.Value == "1" && !isTempEnable ? 1 : hdnIsUCO.Value == "1" ? 3 : hdnIsSBP.Value == "1" ? 4 : hdnIsCB.Value == "1" ? 5 : hdnIsKB.Value == "1" ? 6 : hdnIsCBI.Value == "1" ? 7 : hdnIsAB.Value == "1" ? 8 : hdnIsUBI.Value == "1" && isTempEnable != false ? 9 : hdnIsUB.Value == "1" ? 10 : hdnIsSynd.Value == "1" ? 11 : hdnIsOBC.Value == "1" ? 12 : hdnIsCorp.Value == "1" ? 14 : hdnIsJK.Value == "1" ? 15 :hdnIsTMB.Value=="1" ? 16 : hdnIsBOM.Value == "1" ? 17 : 2, ABConcept);
+        DataTable dt = new ChallanFacade().GetRequiredAmount(Common.ConvertToInt(ddlMonth.SelectedValue), hdnIsUBI.Value == "1" && !isEnableTan ? 1 : hdnIsUCO.Value == "1" ? 3 : hdnIsSBP.Value == "1" ? 4 : hdnIsCB.Value == "1" ? 5 : hdnIsKB.Value == "1" ? 6 : hdnIsCBI.Value == "1" ? 7 : hdnIsAB.Value == "1" ? 8 : hdnIsUBI.Value == "1" && isEnableTan != false ? 9 : hdnIsUB.Value == "1" ? 10 : hdnIsSynd.Value == "1" ? 11 : hdnIsOBC.Value == "1" ? 12 : hdnIsCorp.Value == "1" ? 14 : hdnIsJK.Value == "1" ? 15 :hdnIsTMB.Value=="1" ? 16 : hdnIsBOM.Value == "1" ? 17 : 2, ABConcept);
         string finpath = strPath + "\\UserFiles";
         CreateFolder(finpath);
         finpath = finpath + "\\" + finyear;

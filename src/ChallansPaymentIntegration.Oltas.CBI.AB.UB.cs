@@ -24,7 +24,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         WriteToLogFile("=== GenerateFilesForCBI -- START ====");
         #region Variables
 
-        Dictionary<string, string> OltasPathSBIDic = new Dictionary<string, string>();
+        Dictionary<string, string> historyFiles = new Dictionary<string, string>();
         StreamWriter challanWriter = null;
         string rootpath = Server.MapPath("~");
         int branchId = SessionHelper.Current.SelectedBranchID;
@@ -92,7 +92,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         // The 7 passed here is what separates the CBI data set from the AB (8) and UB (10) calls.
         List<RT01> rt01DataList = new ChallanFacade().GetRT01Data(Common.ConvertToInt(ddlMonth.SelectedValue), false, false, 7, StaffBranchCode, OPBranchCode, ABConcept, VendorBranchcode);
         WriteToLogFile("Step3 After GetRT01Data()");
-        string ucoNumber = null;
+        string fileNumber = null;
         int staffChallanCount = 0, opChallanCount = 0;
         double staffTotalAmount = 0d, opTotalAmount = 0d;
 
@@ -104,7 +104,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
             // This drops the first character of RT1FileNumber, so "X12345" becomes "12345". An
             // empty RT1FileNumber would make Substring throw.
-            ucoNumber = item.RT1FileNumber.Substring(1, item.RT1FileNumber.Length - 1);
+            fileNumber = item.RT1FileNumber.Substring(1, item.RT1FileNumber.Length - 1);
             // Only "0020" counts as staff. Any other head code, including null, is added to the op
             // totals.
             if (item.MajorHeadCode == "0020")
@@ -121,8 +121,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             // Only the number placed between the "^I" and "^" or "^C" and "^" markers is replaced,
             // with the values typed by the user. A number found anywhere else in the line is left
             // unchanged.
-            rt01Writer.WriteLine(item.ToString().Replace("^I" + ucoNumber + "^", "^I" + txtIndividuals.Text + "^").
-                 Replace("^C" + ucoNumber + "^", "^C" + txtAccountNo.Text + "^"));
+            rt01Writer.WriteLine(item.ToString().Replace("^I" + fileNumber + "^", "^I" + txtIndividuals.Text + "^").
+                 Replace("^C" + fileNumber + "^", "^C" + txtAccountNo.Text + "^"));
         }
         WriteToLogFile("Step4 After RT01 For Each Loop");
         rt01Writer.Close();
@@ -156,8 +156,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         // "HHmmss" is a 24-hour clock. File.Copy below overwrites, so a run with the same stamp
         // replaces the earlier archived copy.
-        OltasPathSBIDic.Add(rt01filepath, historypath + @"\" + "C7220090320053" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
-        OltasPathSBIDic.Add(challanTextPath, historypath + @"\" + "DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
+        historyFiles.Add(rt01filepath, historypath + @"\" + "C7220090320053" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+        historyFiles.Add(challanTextPath, historypath + @"\" + "DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
         WriteToLogFile("Step8");
         // Each link is shown only when its file exists on disk. A link that is not shown keeps
         // whatever visibility it already had.
@@ -188,7 +188,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         // Archiving runs last and skips any source file that does not exist. Dictionary keys are
         // distinct here because the two source paths differ.
-        foreach (KeyValuePair<string, string> pair in OltasPathSBIDic)
+        foreach (KeyValuePair<string, string> pair in historyFiles)
         {
             if (File.Exists(pair.Key))
             {
@@ -207,7 +207,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         WriteToLogFile(" === GenerateFilesForAB -- START ===");
         #region Variables
 
-        Dictionary<string, string> OltasPathSBIDic = new Dictionary<string, string>();
+        Dictionary<string, string> historyFiles = new Dictionary<string, string>();
         StreamWriter challanWriter = null;
         string rootpath = Server.MapPath("~");
         int branchId = SessionHelper.Current.SelectedBranchID;
@@ -266,7 +266,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         // The 8 passed here selects the AB data set.
         List<RT01> rt01DataList = new ChallanFacade().GetRT01Data(Common.ConvertToInt(ddlMonth.SelectedValue), false, false, 8, StaffBranchCode, OPBranchCode, ABConcept, VendorBranchcode);
         WriteToLogFile("Step 3 After GetRT01Data()");
-        string ucoNumber = null;
+        string fileNumber = null;
         WriteToLogFile("Step 4 Before RT01 For Each Loop");
         foreach (RT01 item in rt01DataList)
         {
@@ -274,11 +274,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             item.UserID = SessionHelper.Current.AuthenticationService.AuthenticatedUser.UserID.ToString();
             item.FinancialYear = SessionHelper.Current.FinYear;
 
-            ucoNumber = item.RT1FileNumber.Substring(1, item.RT1FileNumber.Length - 1);
+            fileNumber = item.RT1FileNumber.Substring(1, item.RT1FileNumber.Length - 1);
             item.IsSBP = true;
             // Apostrophes are removed from each finished line after the number substitutions.
-            rt01Writer.WriteLine(item.ToStringAB().Replace("^I" + ucoNumber + "^", "^I" + txtIndividuals.Text + "^").
-                 Replace("^C" + ucoNumber + "^", "^C" + txtAccountNo.Text + "^").Replace("'", ""));
+            rt01Writer.WriteLine(item.ToStringAB().Replace("^I" + fileNumber + "^", "^I" + txtIndividuals.Text + "^").
+                 Replace("^C" + fileNumber + "^", "^C" + txtAccountNo.Text + "^").Replace("'", ""));
         }
         WriteToLogFile("Step 4 After RT01 For Each Loop");
         rt01Writer.Close();
@@ -303,8 +303,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         oltasfile = "TTUM_" + DateTime.Now.ToString("ddMMyy") + ".VAL";
         rootpath = rootpath + @"\" + oltasfile;
 
-        OltasPathSBIDic.Add(rt01filepath, historypath + @"\" + "C7220080290179" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
-        OltasPathSBIDic.Add(challanTextPath, historypath + @"\" + "DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
+        historyFiles.Add(rt01filepath, historypath + @"\" + "C7220080290179" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+        historyFiles.Add(challanTextPath, historypath + @"\" + "DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
         WriteToLogFile("Step 8");
         if (File.Exists(rootpath))
         {
@@ -330,7 +330,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         WriteToLogFile("Step 9 After SetOltasStatus()");
 
-        foreach (KeyValuePair<string, string> pair in OltasPathSBIDic)
+        foreach (KeyValuePair<string, string> pair in historyFiles)
         {
             if (File.Exists(pair.Key))
             {
@@ -349,7 +349,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         WriteToLogFile("==== GenerateFilesForUB() -- START ====");
         #region Variables
 
-        Dictionary<string, string> OltasPathSBIDic = new Dictionary<string, string>();
+        Dictionary<string, string> historyFiles = new Dictionary<string, string>();
         StreamWriter challanWriter = null;
         string rootpath = Server.MapPath("~");
         int branchId = SessionHelper.Current.SelectedBranchID;
@@ -410,14 +410,14 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         // page values.
         List<RT01> rt01DataList = new ChallanFacade().GetRT01Data(Common.ConvertToInt(ddlMonth.SelectedValue), false, false, 10, string.Empty, string.Empty, ABConcept, VendorBranchcode);
         WriteToLogFile("Step 3 After GetRT01Data()");
-        string ucoNumber = null;
+        string fileNumber = null;
         int staffChallanCount = 0, opChallanCount = 0;
         double staffTotalAmount = 0d, opTotalAmount = 0d;
         WriteToLogFile("Step 4 Before RT01 foreach loop");
 
         foreach (RT01 item in rt01DataList)
         {
-            ucoNumber = item.RT1FileNumber.Substring(1, item.RT1FileNumber.Length - 1);
+            fileNumber = item.RT1FileNumber.Substring(1, item.RT1FileNumber.Length - 1);
             item.IsSBP = false;
             if (item.MajorHeadCode == "0020")
             {
@@ -429,8 +429,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 opChallanCount += 1;
                 opTotalAmount += item.TotalAmountpaid;
             }
-            rt01Writer.WriteLine(item.ToString().Replace("^I" + ucoNumber + "^", "^I" + txtIndividuals.Text + "^").
-                        Replace("^C" + ucoNumber + "^", "^C" + txtAccountNo.Text + "^"));
+            rt01Writer.WriteLine(item.ToString().Replace("^I" + fileNumber + "^", "^I" + txtIndividuals.Text + "^").
+                        Replace("^C" + fileNumber + "^", "^C" + txtAccountNo.Text + "^"));
         }
         WriteToLogFile("Step 4 After RT01 foreach loop.. RT01List.Count = " + rt01DataList.Count);
 
@@ -512,8 +512,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         rootpath = rootpath + @"\" + oltasfile;
 
         // The copy below only happens if a file exists at that path.
-        OltasPathSBIDic.Add(s1, historypath + @"\" + "C7220080290179" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
-        OltasPathSBIDic.Add(challanTextPath, historypath + @"\" + "DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
+        historyFiles.Add(s1, historypath + @"\" + "C7220080290179" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+        historyFiles.Add(challanTextPath, historypath + @"\" + "DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
         WriteToLogFile("Step 8");
         if (File.Exists(rootpath))
         {
@@ -538,7 +538,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         new TextImportFacade().SetOltasStatus(Common.ConvertToInt(ddlMonth.SelectedValue), -1, -1, true, true, true, false);
         WriteToLogFile("Step 9 After SetOltasStatus()");
 
-        foreach (KeyValuePair<string, string> pair in OltasPathSBIDic)
+        foreach (KeyValuePair<string, string> pair in historyFiles)
         {
             if (File.Exists(pair.Key))
             {

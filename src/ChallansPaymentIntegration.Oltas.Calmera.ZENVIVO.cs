@@ -48,8 +48,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         CreateFolder(saveFolder);
         saveFolder = saveFolder + "\\" + FinYear;
         CreateFolder(saveFolder);
-        string filepath5 = saveFolder + "\\History";
-        CreateFolder(filepath5);
+        string historyPath = saveFolder + "\\History";
+        CreateFolder(historyPath);
 
         saveFolder = saveFolder + "\\" + BranchID + "\\Oltas";
         CreateFolder(saveFolder);
@@ -108,8 +108,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         WriteToLogFile("Step 3 After GetRT01Data()");
 
         string CRNo = null;
-        int C_Punish = 0;
-        int G_Punish = 0;
+        int C_Count = 0;
+        int G_Count = 0;
         double C_Amount = 0;
         double G_Amount = 0;
 
@@ -123,12 +123,12 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             // included, is added to the second ("0021") totals.
             if (rt01.MajorHeadCode == "0020")
             {
-                C_Punish = C_Punish + 1;
+                C_Count = C_Count + 1;
                 C_Amount = C_Amount + rt01.TotalAmountpaid;
             }
             else
             {
-                G_Punish = G_Punish + 1;
+                G_Count = G_Count + 1;
                 G_Amount = G_Amount + rt01.TotalAmountpaid;
             }
             // The detail line goes to both files, and the "^I"+CRNo+"^" and "^C"+CRNo+"^" fields
@@ -154,11 +154,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             rt041.Refund_Date = rt04.Refund_Date = "";
             rt041.ErrorRefundCount = rt04.ErrorRefundCount = "";
             rt041.ErrorChallanCount = rt04.ErrorChallanCount = "";
-            rt04.ChallanCount = C_Punish.ToString();
+            rt04.ChallanCount = C_Count.ToString();
             rt04.TotalChallanAmount = C_Amount;
             rt041.RefundCount = rt04.RefundCount = "";
             rt041.TotalRefundAmount = rt04.TotalRefundAmount = 0;
-            rt041.ChallanCount = G_Punish.ToString();
+            rt041.ChallanCount = G_Count.ToString();
             rt041.TotalChallanAmount = G_Amount;
             rt041.BranchCount = rt04.BranchCount = "0001";
             sw.WriteLine(rt04.ToString());
@@ -173,7 +173,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             rt041.BankCode = rt04.BankCode = "033";
             rt041.BranchCode = rt04.BranchCode = "1906";
 
-            rt04.ChallanCount = C_Punish.ToString();
+            rt04.ChallanCount = C_Count.ToString();
             rt04.TotalChallanAmount = C_Amount;
             rt04.ZAOCode = "722008";
             rt04.BranchScroll = "";
@@ -181,7 +181,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             rt04.PaymentBranchScroll = rt041.PaymentBranchScroll = "";
             rt04.NodalbranchCollectionScroll = rt041.NodalbranchCollectionScroll = "";
             rt04.NodalbranchCollectionScrollDate = rt041.NodalbranchCollectionScrollDate = "";
-            rt041.ChallanCount = G_Punish.ToString();
+            rt041.ChallanCount = G_Count.ToString();
             rt041.TotalChallanAmount = G_Amount;
             rt041.ZAOCode = "722008";
             rt041.BranchScroll = "";
@@ -214,8 +214,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         fpath = fpath + "\\" + textpath;
         // The archive copies use a time-stamped name with a 24-hour clock; Copy is called with
         // overwrite set.
-        dict.Add(fileName1, filepath5 + "\\C7220080331906" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
-        dict.Add(fileName, filepath5 + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
+        dict.Add(fileName1, historyPath + "\\C7220080331906" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+        dict.Add(fileName, historyPath + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
         WriteToLogFile("Step 9");
         if (File.Exists(fpath))
         {
@@ -266,8 +266,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         CreateFolder(saveFolder);
         saveFolder = saveFolder + "\\" + FinYear;
         CreateFolder(saveFolder);
-        string filepath5 = saveFolder + "\\History";
-        CreateFolder(filepath5);
+        string historyPath = saveFolder + "\\History";
+        CreateFolder(historyPath);
         saveFolder = saveFolder + "\\" + BranchID + "\\Oltas";
         CreateFolder(saveFolder);
         string fpath = saveFolder;
@@ -308,8 +308,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         RT01List = new ChallanFacade().GetRT01Data(Common.ConvertToInt(ddlMonth.SelectedValue), false, false, 12, String.Empty, String.Empty, ABConcept, VendorBranchcode);
         WriteToLogFile("Step 3 : After GetRT01Data()");
         string CRNo = null;
-        int C_Punish = 0;
-        int G_Punish = 0;
+        int C_Count = 0;
+        int G_Count = 0;
         double C_Amount = 0;
         double G_Amount = 0;
 
@@ -319,12 +319,12 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             CRNo = rt01.RT1FileNumber.Substring(1, rt01.RT1FileNumber.Length - 1);
             if (rt01.MajorHeadCode == "0020")
             {
-                C_Punish = C_Punish + 1;
+                C_Count = C_Count + 1;
                 C_Amount = C_Amount + rt01.TotalAmountpaid;
             }
             else
             {
-                G_Punish = G_Punish + 1;
+                G_Count = G_Count + 1;
                 G_Amount = G_Amount + rt01.TotalAmountpaid;
             }
             // Unlike the other routine, the number fields are filled with the individuals and
@@ -355,10 +355,10 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 rt041.Trans_Date = rt04.Trans_Date = DateTime.Now.AddDays(1).ToString("ddMMyy");
             }
             rt041.Refund_Date = rt04.Refund_Date = "";
-            rt04.ChallanCount = C_Punish.ToString();
+            rt04.ChallanCount = C_Count.ToString();
             rt04.TotalChallanAmount = C_Amount;
 
-            rt041.ChallanCount = G_Punish.ToString();
+            rt041.ChallanCount = G_Count.ToString();
             rt041.TotalChallanAmount = G_Amount;
 
             sw.WriteLine(rt04.ToString());
@@ -375,12 +375,12 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 rt041.Trans_Date = rt04.Trans_Date = DateTime.Now.ToString("ddMMyy");
             }
             // Counts are padded to five digits, e.g. 7 becomes "00007".
-            rt04.ChallanCount = C_Punish.ToString().PadLeft(5, '0');
+            rt04.ChallanCount = C_Count.ToString().PadLeft(5, '0');
             rt04.TotalChallanAmount = C_Amount;
             rt04.ZAOCode = "722006";
             rt04.BranchScroll = "C" + txtAccountNo.Text;
 
-            rt041.ChallanCount = G_Punish.ToString().PadLeft(5, '0');
+            rt041.ChallanCount = G_Count.ToString().PadLeft(5, '0');
             rt041.TotalChallanAmount = G_Amount;
             rt041.ZAOCode = "722006";
             rt041.BranchScroll = "I" + txtIndividuals.Text;
@@ -407,8 +407,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         // present.
         textpath = "TTUM_" + DateTime.Now.ToString("ddMMyy") + ".VAL";
         fpath = fpath + "\\" + textpath;
-        dict.Add(fileName1, filepath5 + "\\C7220060360743" + DateTime.Now.ToString("ddMMyyHHmmss") + "35.txt");
-        dict.Add(fileName, filepath5 + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
+        dict.Add(fileName1, historyPath + "\\C7220060360743" + DateTime.Now.ToString("ddMMyyHHmmss") + "35.txt");
+        dict.Add(fileName, historyPath + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
         WriteToLogFile("Step 10 . Setting downloading path.");
         if (File.Exists(fpath))
         {

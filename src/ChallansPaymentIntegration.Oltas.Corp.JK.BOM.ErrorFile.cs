@@ -35,7 +35,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         // ddMMyy.
         WriteToLogFile("==== GenerateFilesForCorp -- START ====");
         Dictionary<string, string> movefileslist = new Dictionary<string, string>();
-        StreamWriter historysw = null;
+        StreamWriter linkTextWriter = null;
 
         String strPath = Server.MapPath("~");
 
@@ -66,14 +66,14 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         List<string> headerrows = new List<string>();
         // headerrows is never filled, so this text file is empty and the zip holds a single empty
         // entry.
-        historysw = new StreamWriter(fileName);
+        linkTextWriter = new StreamWriter(fileName);
 
         foreach (string strheaderrow in headerrows)
         {
-            historysw.WriteLine(strheaderrow);
+            linkTextWriter.WriteLine(strheaderrow);
         }
-        historysw.Close();
-        historysw.Dispose();
+        linkTextWriter.Close();
+        linkTextWriter.Dispose();
         Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile();
 
         // The empty directory name puts the file at the zip root, not under its full disk path.
@@ -279,7 +279,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         // writes a separate RT01-only text file in the ToStringJK layout.
         WriteToLogFile("=== GenerateFilesForJK() -- START ===");
         Dictionary<string, string> movefileslist = new Dictionary<string, string>();
-        StreamWriter historysw = null;
+        StreamWriter linkTextWriter = null;
 
         string strPath = Server.MapPath("~");
 
@@ -304,14 +304,14 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         string fileName = upload + @"\DedCha_" + DateTime.Now.ToString("ddMMyy") + ".txt";
         string zipfileName = upload + @"\DedCha_" + DateTime.Now.ToString("ddMMyy") + ".zip";
         List<string> headerrows = new List<string>();
-        historysw = new StreamWriter(fileName);
+        linkTextWriter = new StreamWriter(fileName);
 
         foreach (string strheaderrow in headerrows)
         {
-            historysw.WriteLine(strheaderrow);
+            linkTextWriter.WriteLine(strheaderrow);
         }
-        historysw.Close();
-        historysw.Dispose();
+        linkTextWriter.Close();
+        linkTextWriter.Dispose();
         Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile();
 
         zip.AddFile(fileName, "");
@@ -505,7 +505,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     {
         WriteToLogFile("==== GenerateFilesForBOM() -- START ====");
         Dictionary<string, string> movefileslist = new Dictionary<string, string>();
-        StreamWriter historysw = null;
+        StreamWriter linkTextWriter = null;
 
         string strPath = Server.MapPath("~");
 
@@ -530,14 +530,14 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         string fileName = upload + @"\DedCha_" + DateTime.Now.ToString("ddMMyy") + ".txt";
         string zipfileName = upload + @"\DedCha_" + DateTime.Now.ToString("ddMMyy") + ".zip";
         List<string> headerrows = new List<string>();
-        historysw = new StreamWriter(fileName);
+        linkTextWriter = new StreamWriter(fileName);
 
         foreach (string strheaderrow in headerrows)
         {
-            historysw.WriteLine(strheaderrow);
+            linkTextWriter.WriteLine(strheaderrow);
         }
-        historysw.Close();
-        historysw.Dispose();
+        linkTextWriter.Close();
+        linkTextWriter.Dispose();
         Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile();
 
         zip.AddFile(fileName, "");

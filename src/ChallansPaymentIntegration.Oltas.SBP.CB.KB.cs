@@ -73,7 +73,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         WriteToLogFile("Step 4");
         string filenameOltas = strFolderName + @"\C7220080290179" + DateTime.Now.ToString("ddMMyy") + "32.txt";
 
-        string outputFimename = filenameOltas;
+        string outputFileName = filenameOltas;
 
         string TTUMFileName = DateTime.Now.ToString("ddMMyy") + "30.029";
 
@@ -92,7 +92,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         WriteToLogFile("Step 5");
         // This writer stays open through the loop and is closed after the RT02 trailers, or with no
         // rows, closed empty.
-        fileOutput = new StreamWriter(outputFimename);
+        fileOutput = new StreamWriter(outputFileName);
         //Fetches the data for RT01
 
         WriteToLogFile("Step 6 Before GetRT01Data()");
@@ -106,11 +106,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         string strCount1 = null;
 
-        int iCountIndividual = 0;
         int iCountCompany = 0;
+        int iCountIndividual = 0;
 
-        double dAmountPaidIndividual = 0.0;
         double dAmountPaidCompany = 0.0;
+        double dAmountPaidIndividual = 0.0;
 
         WriteToLogFile("Step 7");
 
@@ -121,18 +121,16 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             // throw.
             strCount1 = item.RT1FileNumber.Substring(1, (item.RT1FileNumber.Length - 1));
             item.IsSBP = true;
-            // Head 0020 adds to the "Individual" counters and every other head to "Company".
-            // Below, these totals go onto the RT04 that carries head 0020 and the "C" scroll, so
-            // the names are crossed over.
+            // Head 0020 adds to the "Company" counters and every other head to "Individual".
             if (item.MajorHeadCode == "0020")
-            {
-                iCountIndividual = iCountIndividual + 1;
-                dAmountPaidIndividual = dAmountPaidIndividual + item.TotalAmountpaid;
-            }
-            else
             {
                 iCountCompany = iCountCompany + 1;
                 dAmountPaidCompany = dAmountPaidCompany + item.TotalAmountpaid;
+            }
+            else
+            {
+                iCountIndividual = iCountIndividual + 1;
+                dAmountPaidIndividual = dAmountPaidIndividual + item.TotalAmountpaid;
             }
             // Puts the branch scroll numbers typed on the page in place of the file-number fields,
             // so record lines match the trailer scrolls written below.
@@ -160,17 +158,17 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             objRT04Ind.RecordType = objRT04Ind.RecordType = "02" + objRT04Ind.MajorHeadCode + "02";
             // Counts are zero-padded to five digits, e.g. 37 gives "00037". Past 99999 the text
             // grows wider than the field.
-            objRT04Corp.ChallanCount = iCountIndividual.ToString().PadLeft(5, '0');
+            objRT04Corp.ChallanCount = iCountCompany.ToString().PadLeft(5, '0');
             objRT04Corp.RefundCount = objRT04Ind.RefundCount = "00000";
             objRT04Ind.ErrorRefundCount = objRT04Corp.ErrorRefundCount = "00000";
             objRT04Ind.ErrorChallanCount = objRT04Corp.ErrorChallanCount = "00000";
             objRT04Ind.TotalRefundAmount = objRT04Corp.TotalRefundAmount = 0.0;
             objRT04Ind.Trans_Date = objRT04Corp.Trans_Date = DateTime.Now.ToString("ddMMyy");
-            objRT04Corp.TotalChallanAmount = dAmountPaidIndividual;
+            objRT04Corp.TotalChallanAmount = dAmountPaidCompany;
             objRT04Corp.ZAOCode = "";
             objRT04Corp.BranchScroll = "C" + txtAccountNo.Text;
-            objRT04Ind.ChallanCount = iCountCompany.ToString().PadLeft(5, '0');
-            objRT04Ind.TotalChallanAmount = dAmountPaidCompany;
+            objRT04Ind.ChallanCount = iCountIndividual.ToString().PadLeft(5, '0');
+            objRT04Ind.TotalChallanAmount = dAmountPaidIndividual;
             objRT04Ind.ZAOCode = "";
             objRT04Ind.BranchScroll = "I" + txtIndividuals.Text;
             objRT04Ind.IsSBP = objRT04Corp.IsSBP = true;
@@ -335,15 +333,15 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         // The zip uses ddMMyyyy and the part files end in _A, _B, and so on, e.g. 2,300 records
         // give five parts, A to E.
-        string outputFimename = strFolderName + @"\" + DateTime.Now.ToString("ddMMyyyy") + ".zip";
+        string outputFileName = strFolderName + @"\" + DateTime.Now.ToString("ddMMyyyy") + ".zip";
 
         string strCount1 = null;
 
-        int iCountIndividual = 0;
         int iCountCompany = 0;
+        int iCountIndividual = 0;
 
-        double dAmountPaidIndividual = 0.0;
         double dAmountPaidCompany = 0.0;
+        double dAmountPaidIndividual = 0.0;
 
         // chr steps through letters, so after 'Z' the part names go on into non-letter characters.
         // This happens past 26 × 500 = 13,000 records.
@@ -366,13 +364,13 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
                 if (item.MajorHeadCode == "0020")
                 {
-                    iCountIndividual = iCountIndividual + 1;
-                    dAmountPaidIndividual = dAmountPaidIndividual + item.TotalAmountpaid;
+                    iCountCompany = iCountCompany + 1;
+                    dAmountPaidCompany = dAmountPaidCompany + item.TotalAmountpaid;
                 }
                 else
                 {
-                    iCountCompany = iCountCompany + 1;
-                    dAmountPaidCompany = dAmountPaidCompany + item.TotalAmountpaid;
+                    iCountIndividual = iCountIndividual + 1;
+                    dAmountPaidIndividual = dAmountPaidIndividual + item.TotalAmountpaid;
                 }
                 // Also turns ^" into ^, taking out the opening quote after a field separator.
                 fileOutput.WriteLine(item.ToString().Replace("^I" + strCount1 + "^", "^I" + txtIndividuals.Text + "^").Replace("^C" + strCount1 + "^", "^C" + txtAccountNo.Text + "^").Replace("^\"","^"));
@@ -387,7 +385,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             chr++;
         }
         WriteToLogFile("Step 8");
-        rt01zipfile.Save(outputFimename);
+        rt01zipfile.Save(outputFileName);
         rt01zipfile.Dispose();
         WriteToLogFile("Step 9");
 
@@ -414,7 +412,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         strFolderName = strFolderName + "\\" + TTUMFileName;
 
         // The zip holding every part file is backed up.
-        BkUPFiles.Add(outputFimename, HistDat + "\\" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.zip");
+        BkUPFiles.Add(outputFileName, HistDat + "\\" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.zip");
         BkUPFiles.Add(zipfileNameTxt, HistDat + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
         WriteToLogFile("Step 13");
 
@@ -429,7 +427,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         if (System.IO.File.Exists(filenameOltas))
         {
             WriteToLogFile("Step 15");
-            hlnkDownloadRT02.NavigateUrl = @"..\Download\Download.aspx?URL=" + Encrypt_Query_String_Others(outputFimename, Key);
+            hlnkDownloadRT02.NavigateUrl = @"..\Download\Download.aspx?URL=" + Encrypt_Query_String_Others(outputFileName, Key);
             hlnkDownloadRT02.Text = "Download Oltas File";
             hlnkDownloadRT02.Visible = true;
         }
@@ -525,7 +523,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         ZipFile rt01zipfile = new ZipFile();
 
-        string outputFimename = strFolderName + @"\" + DateTime.Now.ToString("ddMMyyyy") + ".zip";
+        string outputFileName = strFolderName + @"\" + DateTime.Now.ToString("ddMMyyyy") + ".zip";
 
         // Parts are numbered from 01 with two digits, e.g. Dtax_ddMMyy01.txt. Part 100 and above
         // gets three digits.
@@ -567,7 +565,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             i++;
         }
         WriteToLogFile("Step 5 After RT01 While Loop()");
-        rt01zipfile.Save(outputFimename);
+        rt01zipfile.Save(outputFileName);
         rt01zipfile.Dispose();
 
         string strOltasDetails = string.Empty;
@@ -598,7 +596,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         strFolderName = strFolderName + "\\" + TTUMFileName;
 
         // As in the CB path, the zip holding every Dtax part is backed up.
-        BkUPFiles.Add(outputFimename, HistDat + "\\" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.zip");
+        BkUPFiles.Add(outputFileName, HistDat + "\\" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.zip");
         BkUPFiles.Add(zipfileNameTxt, HistDat + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
 
         WriteToLogFile("Step 10 . Setting downloading path.");
@@ -611,7 +609,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         }
         if (System.IO.File.Exists(filenameOltas))
         {
-            hlnkDownloadRT02.NavigateUrl = @"..\Download\Download.aspx?URL=" + Encrypt_Query_String_Others(outputFimename, Key);
+            hlnkDownloadRT02.NavigateUrl = @"..\Download\Download.aspx?URL=" + Encrypt_Query_String_Others(outputFileName, Key);
             hlnkDownloadRT02.Text = "Download Direct Tax";
             hlnkDownloadRT02.Visible = true;
         }

@@ -19,7 +19,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     /// Binds one page of temporary challans to the repeater. The projection turns the IsCompany
     /// flag into the display text "Company" or "NonCompany".
     /// </summary>
-    private void LoadAllUsersPaged(int pageIndex, int pageSize)
+    private void LoadTempChallansPaged(int pageIndex, int pageSize)
     {
         // Get data model object.
         List<Challan> challans = new ChallanFacade().GetTempChallanDetails(pageIndex, pageSize);
@@ -40,9 +40,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
     }
 
-    private void UpdateStatus1(int currentPageIndex, int totalRowCount, int pageSize)
+    private void UpdateTempChallanStatus(int currentPageIndex, int totalRowCount, int pageSize)
     {
-        WriteToLogFile("=== Inside UpdateStatus1 ===");
+        WriteToLogFile("=== Inside UpdateTempChallanStatus ===");
+        // Record range for the label. Example: page 3, size 10, 25 rows gives first 21 and last
+        // min(30, 25) = 25.
         int newFirstRecordNum = ((currentPageIndex - 1) * pageSize) + 1;
         int newLastRecordNum = (newFirstRecordNum + pageSize - 1) > totalRowCount ? totalRowCount : (newFirstRecordNum + pageSize - 1);
         int mod = totalRowCount % pageSize;
@@ -118,7 +120,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         // actually rendered.
         cmbGoTo.Text = pageSize.ToString();
         txtGoToPage1.Text = currentPageIndex.ToString();
-        WriteToLogFile("== UpdateStatus1 Ends ==");
+        WriteToLogFile("== UpdateTempChallanStatus Ends ==");
         return;
     }
     #endregion Temporary Challans
@@ -135,7 +137,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     {
         WriteToLogFile("==== GenerateFilesForUBI :  START===");
         bool isTAN = System.Configuration.ConfigurationManager.AppSettings["EnableTan"] != null ? (System.Configuration.ConfigurationManager.AppSettings["EnableTan"] == "1" ? true : false) : false;
-        Dictionary<string, string> zipUrl = new Dictionary<string, string>();
+        Dictionary<string, string> historyFiles = new Dictionary<string, string>();
 
 
         #region Declaration
@@ -161,8 +163,6 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         // Files land under UserFiles\<finYear>\<branch>\Oltas. History sits one level up and is
         // shared by all branches of that year.
         path = path + "\\" + intBranch_Id + "\\Oltas";
-        // Record range for the label. Example: page 3, size 10, 25 rows gives first 21 and last
-        // min(30, 25) = 25.
         CreateFolder(path);
 
         string strOutSideZipFilePath = "";
@@ -227,35 +227,35 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             WriteToLogFile("After GetRT01Data()");
 
             string strRT1FileNumber = null;
-            int intRefundCount = 0;
-            int intChallanCount = 0;
-            double intTotalRefundAmount = 0;
-            double intTotalChallanAmount = 0;
+            int intNonCompanyCount = 0;
+            int intCompanyCount = 0;
+            double dblNonCompanyAmount = 0;
+            double dblCompanyAmount = 0;
 
             //Write RT01 File
             WriteToLogFile("Step 6");
-            foreach (RT01 RT01 in listofRT01)
+            foreach (RT01 item in listofRT01)
             {
                 // Keeps everything after the first character of the file number. Only the last
                 // record's value survives the loop, and it feeds the BranchScroll values below.
                 // This throws on a null or empty RT1FileNumber.
-                strRT1FileNumber = RT01.RT1FileNumber.Substring(1, RT01.RT1FileNumber.Length - 1);
+                strRT1FileNumber = item.RT1FileNumber.Substring(1, item.RT1FileNumber.Length - 1);
 
-                // Major head "0020" is counted as a challan and every other head as a refund. The
+                // Major head "0020" is counted as company and every other head as non-company. The
                 // two totals feed the RT04 summary lines.
-                if (RT01.MajorHeadCode == "0020")
+                if (item.MajorHeadCode == "0020")
                 {
-                    intChallanCount += 1;
-                    intTotalChallanAmount += RT01.TotalAmountpaid;
+                    intCompanyCount += 1;
+                    dblCompanyAmount += item.TotalAmountpaid;
                 }
                 else
                 {
-                    intRefundCount += 1;
-                    intTotalRefundAmount += RT01.TotalAmountpaid;
+                    intNonCompanyCount += 1;
+                    dblNonCompanyAmount += item.TotalAmountpaid;
                 }
 
-                outFileRT04.WriteLine(RT01.ToString());
-                outFileRT02.WriteLine(RT01.ToString());
+                outFileRT04.WriteLine(item.ToString());
+                outFileRT02.WriteLine(item.ToString());
             }
             WriteToLogFile("Step 7");
             // With no RT01 records the summary block is skipped and both files are closed empty.
@@ -263,53 +263,53 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             if (listofRT01.Count > 0)
             {
                 WriteToLogFile("Step 8");
-                RT04 RT04Challan = new RT04();
-                RT04 RT04Refund = new RT04();
+                RT04 RT04Company = new RT04();
+                RT04 RT04NonCompany = new RT04();
                 // Each chained assignment sets the same value on both summary objects. Only the
                 // major head and the counts differ between them.
-                RT04Refund.RecordType = RT04Challan.RecordType = "04";
-                RT04Refund.BankCode = RT04Challan.BankCode = "029";
-                RT04Refund.BranchCode = RT04Challan.BranchCode = "0660";
-                RT04Challan.MajorHeadCode = "0020";
-                RT04Refund.MajorHeadCode = "0021";
-                RT04Refund.ErrorRefundCount = RT04Challan.ErrorRefundCount = "0";
-                RT04Refund.ErrorChallanCount = RT04Challan.ErrorChallanCount = "0";
-                RT04Refund.TotalRefundAmount = RT04Challan.TotalRefundAmount = 0;
-                RT04Refund.BranchCount = RT04Challan.BranchCount = "0001";
-                RT04Refund.Trans_Date = RT04Challan.Trans_Date = DateTime.Now.ToString("ddMMyy");
-                RT04Refund.Refund_Date = RT04Challan.Refund_Date = "";
+                RT04NonCompany.RecordType = RT04Company.RecordType = "04";
+                RT04NonCompany.BankCode = RT04Company.BankCode = "029";
+                RT04NonCompany.BranchCode = RT04Company.BranchCode = "0660";
+                RT04Company.MajorHeadCode = "0020";
+                RT04NonCompany.MajorHeadCode = "0021";
+                RT04NonCompany.ErrorRefundCount = RT04Company.ErrorRefundCount = "0";
+                RT04NonCompany.ErrorChallanCount = RT04Company.ErrorChallanCount = "0";
+                RT04NonCompany.TotalRefundAmount = RT04Company.TotalRefundAmount = 0;
+                RT04NonCompany.BranchCount = RT04Company.BranchCount = "0001";
+                RT04NonCompany.Trans_Date = RT04Company.Trans_Date = DateTime.Now.ToString("ddMMyy");
+                RT04NonCompany.Refund_Date = RT04Company.Refund_Date = "";
                 WriteToLogFile("Step 9");
 
-                RT04Challan.ChallanCount = intChallanCount.ToString();
-                RT04Challan.TotalChallanAmount = intTotalChallanAmount;
-                RT04Refund.ChallanCount = intRefundCount.ToString();
-                RT04Refund.TotalChallanAmount = intTotalRefundAmount;
+                RT04Company.ChallanCount = intCompanyCount.ToString();
+                RT04Company.TotalChallanAmount = dblCompanyAmount;
+                RT04NonCompany.ChallanCount = intNonCompanyCount.ToString();
+                RT04NonCompany.TotalChallanAmount = dblNonCompanyAmount;
                 WriteToLogFile("Step 10");
                 // Write to file RT04
-                outFileRT04.WriteLine(RT04Challan.ToString());
-                outFileRT04.WriteLine(RT04Refund.ToString());
+                outFileRT04.WriteLine(RT04Company.ToString());
+                outFileRT04.WriteLine(RT04NonCompany.ToString());
                 // The RT04 file needs only the two summary lines, so it is closed before the
                 // objects are reused for RT02.
                 outFileRT04.Close();
                 outFileRT04.Dispose();
                 WriteToLogFile("Step 11");
                 // The same two objects are reused for the RT02 records. The branch code, record
-                // type, ZAO code and scroll prefix ("C" for the challan line, "I" for the refund
+                // type, ZAO code and scroll prefix ("C" for the company line, "I" for the non-company
                 // line) are changed, and the counts are set again with the same values.
-                RT04Refund.BranchCode = RT04Challan.BranchCode = "0179";
-                RT04Refund.RecordType = RT04Challan.RecordType = "02";
-                RT04Challan.ChallanCount = intChallanCount.ToString();
-                RT04Challan.TotalChallanAmount = intTotalChallanAmount;
-                RT04Challan.ZAOCode = "722008";
-                RT04Challan.BranchScroll = "C" + strRT1FileNumber;
+                RT04NonCompany.BranchCode = RT04Company.BranchCode = "0179";
+                RT04NonCompany.RecordType = RT04Company.RecordType = "02";
+                RT04Company.ChallanCount = intCompanyCount.ToString();
+                RT04Company.TotalChallanAmount = dblCompanyAmount;
+                RT04Company.ZAOCode = "722008";
+                RT04Company.BranchScroll = "C" + strRT1FileNumber;
                 WriteToLogFile("Step 12");
-                RT04Refund.ChallanCount = intRefundCount.ToString();
-                RT04Refund.TotalChallanAmount = intTotalRefundAmount;
-                RT04Refund.ZAOCode = "722008";
-                RT04Refund.BranchScroll = "I" + strRT1FileNumber;
+                RT04NonCompany.ChallanCount = intNonCompanyCount.ToString();
+                RT04NonCompany.TotalChallanAmount = dblNonCompanyAmount;
+                RT04NonCompany.ZAOCode = "722008";
+                RT04NonCompany.BranchScroll = "I" + strRT1FileNumber;
                 // Write to file RT02
-                outFileRT02.WriteLine(RT04Challan.ToRT02String());
-                outFileRT02.WriteLine(RT04Refund.ToRT02String());
+                outFileRT02.WriteLine(RT04Company.ToRT02String());
+                outFileRT02.WriteLine(RT04NonCompany.ToRT02String());
                 outFileRT02.Close();
                 outFileRT02.Dispose();
                 WriteToLogFile("Step 13");
@@ -343,8 +343,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
             // The history names include HHmmss, so repeated runs keep separate copies. The RT02
             // history suffix follows the live file's.
-            zipUrl.Add(rt02FilePath, strHistoryFolder + "\\C7220080290179" + DateTime.Now.ToString("ddMMyyHHmmss") + (isTAN ? "42.txt" : "32.txt"));
-            zipUrl.Add(strOutSideZipFilePath, strHistoryFolder + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
+            historyFiles.Add(rt02FilePath, strHistoryFolder + "\\C7220080290179" + DateTime.Now.ToString("ddMMyyHHmmss") + (isTAN ? "42.txt" : "32.txt"));
+            historyFiles.Add(strOutSideZipFilePath, strHistoryFolder + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
             WriteToLogFile("Step 16");
             if (File.Exists(path))
             {
@@ -383,7 +383,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             WriteToLogFile("After SetOltasStatus");
             // Each history copy is made only if its source file still exists, and it overwrites an
             // existing copy.
-            foreach (KeyValuePair<string, string> KVP in zipUrl)
+            foreach (KeyValuePair<string, string> KVP in historyFiles)
             {
                 if (File.Exists(KVP.Key))
                 {
@@ -404,7 +404,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     private void GenerateFilesForIB()
     {
         WriteToLogFile("=== GenerateFilesForIB : START ===");
-        Dictionary<string, string> zipUrl = new Dictionary<string, string>();
+        Dictionary<string, string> historyFiles = new Dictionary<string, string>();
         StreamWriter outFile = null;
         // write headers
         string path = Server.MapPath("~");
@@ -440,9 +440,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         new ChallanFacade().SaveOltasDetails(details);
         WriteToLogFile("Step 4 : After SaveOltasDetails");
 
-        // The name suggests a zip, but the file is plain text and is linked directly.
-        string IB26QVzipFileName = path + "\\VendorSummary_" + DateTime.Now.ToString("ddMMyy") + ".txt";        
-        outFile = new StreamWriter(IB26QVzipFileName);
+        string IB26QVFileName = path + "\\VendorSummary_" + DateTime.Now.ToString("ddMMyy") + ".txt";        
+        outFile = new StreamWriter(IB26QVFileName);
         List<string> VendorSummaryLine = new TextImportFacade().GetText26QVSummary(true);
         WriteToLogFile("Step 5");
         foreach (string line in VendorSummaryLine)
@@ -504,7 +503,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             WriteToLogFile("Step 10");
             string strNonInterestZipFilePath = path + "\\NonInterestRemittedFile" + DateTime.Now.ToString("ddMMyy") + ".zip";
 
-            string strIntrestZipFilePath = path + "\\InterestRemittedFile" + DateTime.Now.ToString("ddMMyy") + ".zip";
+            string strInterestZipFilePath = path + "\\InterestRemittedFile" + DateTime.Now.ToString("ddMMyy") + ".zip";
 
             // Fetch data
             WriteToLogFile("Step 11 Before GetIBOltasfile()");
@@ -528,13 +527,13 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 string fileNameInterest = strInterestfolderPath + "\\InterestRemittedFile_" + DateTime.Now.ToString("ddMMyy") + ".txt";
                 outFile = new StreamWriter(@fileNameNonInterest);
 
-                foreach (RT01 RT01 in nonInterestCollection)
+                foreach (RT01 item in nonInterestCollection)
                 {
                     // The account number typed on the page is stamped on each record before it is
                     // serialized.
-                    RT01.AccNo = this.txtAccountNo.Text;
+                    item.AccNo = this.txtAccountNo.Text;
 
-                    outFile.WriteLine(RT01.ToStringIB());
+                    outFile.WriteLine(item.ToStringIB());
                 }
                 outFile.Close();
                 outFile.Dispose();
@@ -550,11 +549,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
                 outFile = new StreamWriter(@fileNameInterest);
 
-                foreach (RT01 RT01 in interestCollection)
+                foreach (RT01 item in interestCollection)
                 {
-                    RT01.AccNo = this.txtAccountNo.Text;
+                    item.AccNo = this.txtAccountNo.Text;
 
-                    outFile.WriteLine(RT01.ToStringIB());
+                    outFile.WriteLine(item.ToStringIB());
                 }
 
                 outFile.Close();
@@ -562,7 +561,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
                 ZipFile zipFileInterest = new ZipFile();
                 zipFileInterest.AddDirectory(strInterestfolderPath);
-                zipFileInterest.Save(@strIntrestZipFilePath);
+                zipFileInterest.Save(@strInterestZipFilePath);
                 zipFileInterest.Dispose();
 
                 WriteToLogFile("Step 15");
@@ -574,17 +573,17 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                     hlnkDownloadRT02.Visible = true;
                 }
 
-                if (File.Exists(strIntrestZipFilePath))
+                if (File.Exists(strInterestZipFilePath))
                 {
                     WriteToLogFile("Step 17");
-                    hlinkDownloadTTUM.NavigateUrl = "..\\Download\\Download.aspx?URL=" + Encrypt_Query_String_Others(strIntrestZipFilePath, Key, false);
+                    hlinkDownloadTTUM.NavigateUrl = "..\\Download\\Download.aspx?URL=" + Encrypt_Query_String_Others(strInterestZipFilePath, Key, false);
                     hlinkDownloadTTUM.Text = "Download TDS Interest File";
                     hlinkDownloadTTUM.Visible = true;
                 }
-                if (File.Exists(IB26QVzipFileName))
+                if (File.Exists(IB26QVFileName))
                 {
                     WriteToLogFile("Step 18");
-                    hlnk26QV.NavigateUrl = "..\\Download\\Download.aspx?URL=" + Encrypt_Query_String_Others(IB26QVzipFileName, Key, false);
+                    hlnk26QV.NavigateUrl = "..\\Download\\Download.aspx?URL=" + Encrypt_Query_String_Others(IB26QVFileName, Key, false);
                     hlnk26QV.Text = "Download Vendor Summary file";
                     hlnk26QV.Visible = true;
                 }
@@ -593,8 +592,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 WriteToLogFile("Step 19 After SetOltasStatus()");
             }
             WriteToLogFile("Step 20");
-            // zipUrl is never filled in this method, so no history copies are made here.
-            foreach (KeyValuePair<string, string> KVP in zipUrl)
+            // historyFiles is never filled in this method, so no history copies are made here.
+            foreach (KeyValuePair<string, string> KVP in historyFiles)
             {
                 if (File.Exists(KVP.Key))
                 {
@@ -616,7 +615,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     {
         WriteToLogFile("===== GenerateFilesForUCO() -- START =====");
         #region Declaration
-        Dictionary<string, string> zipUrl = new Dictionary<string, string>();
+        Dictionary<string, string> historyFiles = new Dictionary<string, string>();
         StreamWriter outFile = null;
         #endregion Declaration
         #region Code
@@ -685,16 +684,16 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             WriteToLogFile("Step 5 After GetRT01Data()");
             string strRT1FileNumber = null;
 
-            foreach (RT01 RT01 in listofRT01)
+            foreach (RT01 item in listofRT01)
             {
                 // The UCO flag is set before ToString, presumably because the record layout
                 // depends on it.
-                RT01.IsUCO = true;
-                strRT1FileNumber = RT01.RT1FileNumber.Substring(1, RT01.RT1FileNumber.Length - 1);
+                item.IsUCO = true;
+                strRT1FileNumber = item.RT1FileNumber.Substring(1, item.RT1FileNumber.Length - 1);
                 // The "^I<number>^" field is replaced with the individuals box value and the
                 // "^C<number>^" field with the account box value. The replacement happens only
                 // when the number is wrapped exactly by "^" delimiters.
-                outFileRT02.WriteLine(RT01.ToString().Replace("^I" + strRT1FileNumber + "^", "^I" + this.txtIndividuals.Text + "^").Replace("^C" + strRT1FileNumber + "^", "^C" + this.txtAccountNo.Text + "^"));
+                outFileRT02.WriteLine(item.ToString().Replace("^I" + strRT1FileNumber + "^", "^I" + this.txtIndividuals.Text + "^").Replace("^C" + strRT1FileNumber + "^", "^C" + this.txtAccountNo.Text + "^"));
             }
             // The writer is closed even when the list is empty.
             outFileRT02.Close();
@@ -711,8 +710,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             fileName = "TTUM_" + DateTime.Now.ToString("ddMMyy") + ".VAL";
             path = path + "\\" + fileName;
             WriteToLogFile("Step 9");
-            zipUrl.Add(rt02FilePath, strHistoryFolder + "\\C7220090320053" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
-            zipUrl.Add(strOutSideZipFilePath, strHistoryFolder + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
+            historyFiles.Add(rt02FilePath, strHistoryFolder + "\\C7220090320053" + DateTime.Now.ToString("ddMMyyHHmmss") + "32.txt");
+            historyFiles.Add(strOutSideZipFilePath, strHistoryFolder + "\\DedCha_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".zip");
 
             if (File.Exists(path))
             {
@@ -741,7 +740,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             new TextImportFacade().SetOltasStatus(Common.ConvertToInt(ddlMonth.SelectedValue), -1, -1, true, true, true, false);
             WriteToLogFile("Step 13 After SetOltasStatus()");
 
-            foreach (KeyValuePair<string, string> KVP in zipUrl)
+            foreach (KeyValuePair<string, string> KVP in historyFiles)
             {
                 if (File.Exists(KVP.Key))
                 {
