@@ -162,7 +162,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         {
             // The audit entry is written only when rows were deleted. Commas are removed from the
             // date text in the entry.
-            new Jalsano.TDS.BusinessLayer.Facade.DeductorFacade().SaveDataAudit("CHAPAYCANUPD", SessionHelper.Current.AuthenticationService.AuthenticatedUser.UserID, ("Challans deleted for Date " + txtChalGenDate.Text.Trim().Replace(",", "") + ". Deleted Record Count : " + iResult.ToString() + ". Reason specified : " + txtCancelReason.Text.Trim()).ToString(), SessionHelper.Current.SelectedBranchID);
+            new Jalsano.TDS.BusinessLayer.Facade.DeductorFacade().SaveDataAudit("CHAPAYCANUPD", SessionHelper.Current.AuthenticationService.AuthenticatedUser.UserID, "Challans deleted for Date " + txtChalGenDate.Text.Trim().Replace(",", "") + ". Deleted Record Count : " + iResult.ToString() + ". Reason specified : " + txtCancelReason.Text.Trim(), SessionHelper.Current.SelectedBranchID);
             // The doubled backslash leaves a literal \n in the string, so the alert script shows a
             // line break.
             ShowAlertMessage("Cancellation process completed successfully." + "\\n" + iResult.ToString() + " challan(s) deleted.");

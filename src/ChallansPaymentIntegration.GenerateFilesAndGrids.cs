@@ -500,10 +500,10 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             return;
         }
 
-        selectedPageSize.Value = Convert.ToString(ddlGoTo.Text);
+        selectedPageSize.Value = ddlGoTo.Text;
         int requestedPageSize = Convert.ToInt32(selectedPageSize.Value);
 
-        int totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount((Int16)Convert.ToInt16(ddlMonth.SelectedValue));
+        int totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount(Convert.ToInt16(ddlMonth.SelectedValue));
 
         // Ceiling division for the page count. For example, 25 rows at size 10 give 2 full pages
         // plus 1, so 3 pages. Zero rows give 0 pages, and the requested page is then clamped to 0.
@@ -528,7 +528,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         selectedPageIndex.Value = "1";
         LoadLockedDedDetails(1, pageSize);
 
-        int totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount((Int16)Convert.ToInt16(ddlMonth.SelectedValue));
+        int totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount(Convert.ToInt16(ddlMonth.SelectedValue));
         UpdateStatus(1, totalRowCount, pageSize);  // update status client ui control
     }
 
@@ -538,7 +538,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         int totalRowCount = 0;
 
-        totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount((Int16)Convert.ToInt16(ddlMonth.SelectedValue));
+        totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount(Convert.ToInt16(ddlMonth.SelectedValue));
 
         int totalPage = (totalRowCount - (totalRowCount % pageSize)) / pageSize; ;
 
@@ -574,7 +574,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         }
 
         int totalRowCount = 0;
-        totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount((Int16)Convert.ToInt16(ddlMonth.SelectedValue));
+        totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount(Convert.ToInt16(ddlMonth.SelectedValue));
 
         int totalPage = (totalRowCount - (totalRowCount % pageSize)) / pageSize +
         ((totalRowCount % pageSize) > 0 ? 1 : 0);
@@ -596,7 +596,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     protected void btnNext_Click(object sender, EventArgs e)
     {
         int pageSize = Convert.ToInt32(selectedPageSize.Value);
-        int totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount((Int16)Convert.ToInt16(ddlMonth.SelectedValue));
+        int totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount(Convert.ToInt16(ddlMonth.SelectedValue));
         int totalPage = (totalRowCount - (totalRowCount % pageSize)) / pageSize +
         ((totalRowCount % pageSize) > 0 ? 1 : 0);
         int currPageIndex = Convert.ToInt32(selectedPageIndex.Value) + 1;
@@ -614,7 +614,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     protected void btnLast_Click(object sender, EventArgs e)
     {
         int pageSize = Convert.ToInt32(selectedPageSize.Value);
-        int totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount((Int16)Convert.ToInt16(ddlMonth.SelectedValue));
+        int totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount(Convert.ToInt16(ddlMonth.SelectedValue));
         int totalPage = (totalRowCount - (totalRowCount % pageSize)) / pageSize +
         ((totalRowCount % pageSize) > 0 ? 1 : 0);
 
@@ -638,7 +638,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         // This pager stores its state in the same selectedPageSize and selectedPageIndex fields as
         // the locked-deduction pager above.
-        selectedPageSize.Value = Convert.ToString(cmbGoTo.Text);
+        selectedPageSize.Value = cmbGoTo.Text;
         int requestedPageSize = Convert.ToInt32(selectedPageSize.Value);
 
         int totalRowCount = new ChallanFacade().GetTempChallanDetailCount();
@@ -769,7 +769,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     private void LoadLockedDedDetails(int pageIndex, int pageSize)
     {
         List<Jalsano.TDS.BusinessObjects.Challan> listBulkChallan = new List<Jalsano.TDS.BusinessObjects.Challan>();
-        listBulkChallan = new ChallanFacade().GetLockedDedDetailsMonthwise(pageIndex, pageSize, (Int16)Convert.ToInt16(ddlMonth.SelectedValue));
+        listBulkChallan = new ChallanFacade().GetLockedDedDetailsMonthwise(pageIndex, pageSize, Convert.ToInt16(ddlMonth.SelectedValue));
 
         // Amounts are rounded to whole rupees for display. A challan number of "0" and the default
         // date are both shown as blank.

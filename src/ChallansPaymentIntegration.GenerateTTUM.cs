@@ -198,7 +198,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 // out of the file and out of totalAmount.
                 List<TTUMEXCEL> tEx = (from tt in TTUMList
                                        join t in dtTTUMMonth.AsEnumerable()
-                                       on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)).ToString() }
+                                       on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)) }
                                              equals new
                                              {
                                                  BranchID = t.Field<int>("BRANCHID"),
@@ -244,10 +244,10 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
                 swriter = new StreamWriter(Folder);
                 // Header line: "1" followed by today's date as yyyyMMdd.
-                swriter.WriteLine("1" + sdate.ToString());
+                swriter.WriteLine("1" + sdate);
                 List<TTUM> TTUMSyndList = (from tt in TTUMList
                                            join t in dtTTUMMonth.AsEnumerable()
-                                           on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)).ToString() }
+                                           on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)) }
                           equals new
                           {
                               BranchID = t.Field<int>("BRANCHID"),
@@ -272,32 +272,32 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                     totalAmount += Common.ConvertToDouble(t.Amount);
                     // Each entry is written as a debit line for the branch account, followed by a
                     // matching credit line.
-                    swriter.WriteLine("203" + t.AccountNo.ToString().PadRight(16, ' ') +
-                        "0" + t.Particular1.ToString().PadLeft(4, '0') + "01005" +
+                    swriter.WriteLine("203" + t.AccountNo.PadRight(16, ' ') +
+                        "0" + t.Particular1.PadLeft(4, '0') + "01005" +
                         sdate + "D" + sdate + "00001" + t.Amount.ToString().Replace(".", "").PadLeft(14, '0') +
                         t.Amount.ToString().Replace(".", "").PadLeft(14, '0') + "000000010000000000011           " +
-                        (t.Particular1.ToString() + " " +
-                        t.Particular2.ToString() + " " +
-                        smonth + " " + syear).ToString().PadRight(40, ' ') +
-                        filler.ToString().PadRight(381, ' ') + "300000000000N" + filler.ToString().PadRight(16, ' ')
+                        (t.Particular1 + " " +
+                        t.Particular2 + " " +
+                        smonth + " " + syear).PadRight(40, ' ') +
+                        filler.PadRight(381, ' ') + "300000000000N" + filler.PadRight(16, ' ')
                         );
 
                     // The credit account is picked by form type, and any form type not listed
                     // takes the last account.
                     swriter.WriteLine("203" +
-                        (t.Particular2.ToString() == "27Q" ? "170831270".PadRight(16, ' ') :
-                        t.Particular2.ToString() == "26QI" ? "170831261".PadRight(16, ' ') :
-                        t.Particular2.ToString() == "26QV" ? "170831262".PadRight(16, ' ') :
+                        (t.Particular2 == "27Q" ? "170831270".PadRight(16, ' ') :
+                        t.Particular2 == "26QI" ? "170831261".PadRight(16, ' ') :
+                        t.Particular2 == "26QV" ? "170831262".PadRight(16, ' ') :
                         "170831240".PadRight(16, ' ')) +
                         "0292601005" +
                         sdate + "C" + sdate + "00001" +
                         t.Amount.ToString().Replace(".", "").PadLeft(14, '0') +
                         t.Amount.ToString().Replace(".", "").PadLeft(14, '0') +
                         "000000010000000000011           " +
-                        (t.Particular1.ToString() + " " +
-                        t.Particular2.ToString() + " " +
-                        smonth + " " + syear).ToString().PadRight(40, ' ') +
-                        filler.ToString().PadRight(381, ' ') + "300000000000N" + filler.ToString().PadRight(16, ' ')
+                        (t.Particular1 + " " +
+                        t.Particular2 + " " +
+                        smonth + " " + syear).PadRight(40, ' ') +
+                        filler.PadRight(381, ' ') + "300000000000N" + filler.PadRight(16, ' ')
                         );
                 }
                 // The trailer count is the number of entries, not lines. Each entry wrote two
@@ -319,7 +319,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 swriter = new StreamWriter(Folder);
                 List<TTUM> TTUMOBCList = (from tt in TTUMList
                                           join t in dtTTUMMonth.AsEnumerable()
-                                          on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)).ToString() }
+                                          on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)) }
                           equals new
                           {
                               BranchID = t.Field<int>("BRANCHID"),
@@ -344,11 +344,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                     // MonthYear holds "MMYY", so "0724" becomes the first day of month 07 in 2024.
                     // It is only used to print the month name and year in the narration.
                     GenerateDate = Common.ConvertToDateTime("01/" + t.MonthYear.Substring(0, 2) + "/20" + t.MonthYear.Substring(2, 2));
-                    swriter.WriteLine(t.AccountNo.ToString() + "|" + t.Particular1.ToString() + "|INR|" + t.Amount + "|D|" + t.Particular1.ToString() + "-" + t.Particular2.ToString() + "-" + GenerateDate.ToString("MMMyyyy").ToString() + "|" + ' ');
+                    swriter.WriteLine(t.AccountNo + "|" + t.Particular1 + "|INR|" + t.Amount + "|D|" + t.Particular1 + "-" + t.Particular2 + "-" + GenerateDate.ToString("MMMyyyy") + "|" + ' ');
                 }
                 // One closing credit line carries the sum of all debits, posted to the account
                 // typed on the page.
-                swriter.WriteLine(txtAccountNo.Text.ToString() + "|9996|INR|" + totalAmount.ToString("0.00") + "|C|9996-Credit|" + ' ');
+                swriter.WriteLine(txtAccountNo.Text + "|9996|INR|" + totalAmount.ToString("0.00") + "|C|9996-Credit|" + ' ');
                 swriter.Close();
                 swriter.Dispose();
 
@@ -360,7 +360,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 swriter = new StreamWriter(Folder);
                 List<TTUM> TTUMKBList = (from tt in TTUMList
                                          join t in dtTTUMMonth.AsEnumerable()
-                                         on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)).ToString() }
+                                         on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)) }
                           equals new
                           {
                               BranchID = t.Field<int>("BRANCHID"),
@@ -412,7 +412,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 swriter = new StreamWriter(Folder);
                 List<TTUM> TTUMCBIList = (from tt in TTUMList
                                           join t in dtTTUMMonth.AsEnumerable()
-                                          on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)).ToString() }
+                                          on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)) }
                           equals new
                           {
                               BranchID = t.Field<int>("BRANCHID"),
@@ -479,7 +479,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 swriter = new StreamWriter(Folder);
                 List<TTUM> TTUMSGBList = (from tt in TTUMList
                                           join t in dtTTUMMonth.AsEnumerable()
-                                          on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)).ToString() }
+                                          on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)) }
                           equals new
                           {
                               BranchID = t.Field<int>("BRANCHID"),
@@ -532,7 +532,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 // total line is written, so totalAmount stays 0 here.
                 List<TTUM> TTUMJKList = (from tt in TTUMList
                                          join t in dtTTUMMonth.AsEnumerable()
-                                         on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)).ToString() }
+                                         on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)) }
                           equals new
                           {
                               BranchID = t.Field<int>("BRANCHID"),
@@ -544,7 +544,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                                              AccountNo = tt.AccountNo,
                                              TranType = "D",
                                              Date = DateTime.Now.ToString("ddMMyyyy"),
-                                             MonthYear = tt.MonthYear.PadLeft(2, '0') + "-" + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString() : SessionHelper.Current.FinYear.ToString()),
+                                             MonthYear = tt.MonthYear.PadLeft(2, '0') + "-" + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString() : SessionHelper.Current.FinYear),
                                              Particular2 = tt.Particular2.PadRight(20),
                                              Amount = tt.Amount
                                          }).ToList<TTUM>();
@@ -554,10 +554,10 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 {
                     // The first four characters of the account number also fill the branch field
                     // and the narration, so account numbers need at least four characters.
-                    swriter.WriteLine(t.AccountNo.ToString().PadRight(16, ' ') + "INR" + t.AccountNo.ToString().Substring(0, 4).PadRight(8, ' ') + "D" + Math.Round(Convert.ToDecimal(t.Amount), 2).ToString().PadLeft(17, ' ') + ("TDS of " + t.MonthYear + " for " + t.AccountNo.ToString().Substring(0, 4)).PadRight(30, ' ') + filName.PadRight(55, ' ') + Math.Round(Convert.ToDecimal(t.Amount), 2).ToString().PadLeft(17, ' ') + filName.PadRight(348, ' '));
+                    swriter.WriteLine(t.AccountNo.PadRight(16, ' ') + "INR" + t.AccountNo.Substring(0, 4).PadRight(8, ' ') + "D" + Math.Round(Convert.ToDecimal(t.Amount), 2).ToString().PadLeft(17, ' ') + ("TDS of " + t.MonthYear + " for " + t.AccountNo.Substring(0, 4)).PadRight(30, ' ') + filName.PadRight(55, ' ') + Math.Round(Convert.ToDecimal(t.Amount), 2).ToString().PadLeft(17, ' ') + filName.PadRight(348, ' '));
                     // The credit line repeats the debit amount, with the page's account number in
                     // place of the branch account.
-                    swriter.WriteLine(txtAccountNo.Text.Trim().ToString().PadRight(16, ' ') + "INR" + txtAccountNo.Text.Trim().ToString().Substring(0, 4).PadRight(8, ' ') + "C" + Math.Round(Convert.ToDecimal(t.Amount), 2).ToString().PadLeft(17, ' ') + ("TDS of " + t.MonthYear + " for " + t.AccountNo.ToString().Substring(0, 4)).PadRight(30, ' ') + filName.PadLeft(55, ' ') + Math.Round(Convert.ToDecimal(t.Amount), 2).ToString().PadLeft(17, ' ') + filName.PadRight(348, ' '));
+                    swriter.WriteLine(txtAccountNo.Text.Trim().PadRight(16, ' ') + "INR" + txtAccountNo.Text.Trim().Substring(0, 4).PadRight(8, ' ') + "C" + Math.Round(Convert.ToDecimal(t.Amount), 2).ToString().PadLeft(17, ' ') + ("TDS of " + t.MonthYear + " for " + t.AccountNo.Substring(0, 4)).PadRight(30, ' ') + filName.PadLeft(55, ' ') + Math.Round(Convert.ToDecimal(t.Amount), 2).ToString().PadLeft(17, ' ') + filName.PadRight(348, ' '));
                 }
                 swriter.Close();
                 swriter.Dispose();
@@ -570,7 +570,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 List<TTUM> TTUMTMBList =
                 (from tt in TTUMList
                  join t in dtTTUMMonth.AsEnumerable()
-                 on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)).ToString() }
+                 on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)) }
                   equals new
                   {
                       BranchID = t.Field<int>("BRANCHID"),
@@ -619,7 +619,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 swriter = new StreamWriter(Folder);
                 List<TTUM> TTUMUBIList = (from tt in TTUMList
                                           join t in dtTTUMMonth.AsEnumerable()
-                                          on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)).ToString() }
+                                          on new { BranchID = tt.BranchID, FormType = tt.Particular2, MonthYear = tt.MonthYear.PadLeft(2, '0') + (tt.MonthYear == "1" || tt.MonthYear == "2" || tt.MonthYear == "3" ? (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1).ToString().Substring(2, 2) : SessionHelper.Current.FinYear.Substring(2, 2)) }
                           equals new
                           {
                               BranchID = t.Field<int>("BRANCHID"),

@@ -115,7 +115,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             // gives 500, 501, 502. The facade is called again on every row, and only the offset
             // added here keeps rows apart.
             MinChallanNo = (Common.ConvertToInt(MinChallanNo)+count).ToString();
-            lblChallanNo.Text = MinChallanNo.ToString();
+            lblChallanNo.Text = MinChallanNo;
 
             Label lblChallanDate = ((Label)rptBulkChallan.Items[count].FindControl("lblChallanDate"));
             lblChallanDate.Text = DateTime.Now.ToString("dd/MM/yyyy");

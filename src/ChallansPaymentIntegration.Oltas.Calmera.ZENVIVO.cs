@@ -200,7 +200,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         string Details = string.Empty;
         // The audit text records the RT01/RT04 file name and the user, before textpath is reused
         // for the GEFU name.
-        Details += "OLTAS File " + textpath + " is Created by " + SessionHelper.Current.AuthenticationService.AuthenticatedUser.UserName.ToString() + " on " + DateTime.Now.ToString();
+        Details += "OLTAS File " + textpath + " is Created by " + SessionHelper.Current.AuthenticationService.AuthenticatedUser.UserName + " on " + DateTime.Now.ToString();
         WriteToLogFile("Step 6 details : " + Details);
         WriteToLogFile("Step 7 Before SaveOltasDetails()");
         new ChallanFacade().SaveOltasDetails(Details);
@@ -397,7 +397,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         }
         WriteToLogFile("Step 6");
         string Details = string.Empty;
-        Details += "OLTAS File " + textpath + " is Created by " + SessionHelper.Current.AuthenticationService.AuthenticatedUser.UserName.ToString() + " on " + DateTime.Now.ToString();
+        Details += "OLTAS File " + textpath + " is Created by " + SessionHelper.Current.AuthenticationService.AuthenticatedUser.UserName + " on " + DateTime.Now.ToString();
         WriteToLogFile("Step 7 Before SaveOltasDetails(). details : " + Details);
         new ChallanFacade().SaveOltasDetails(Details);
         WriteToLogFile("Step 8 After SaveOltasDetails(). Before SaveRTFileNo()");

@@ -208,7 +208,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                     hlnkDownloadRT02.Visible = false;
                     hlinkDownloadText.Visible = false;
 
-                    if (Convert.ToInt16(rptBulkChallan.Items.Count) > 0)
+                    if (rptBulkChallan.Items.Count > 0)
                     {
                         btnGenerateFiles.Visible = true;
                     }
@@ -395,7 +395,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 hlnDownloadRT.Visible = false;
                 hlnkDownloadRT02.Visible = false;
                 hlinkDownloadText.Visible = false;
-                if (Convert.ToInt16(rptBulkChallan.Items.Count) > 0)
+                if (rptBulkChallan.Items.Count > 0)
                 {
                     btnGenerateFiles.Visible = true;
                 }

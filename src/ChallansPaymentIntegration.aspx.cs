@@ -385,7 +385,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage, System.Web.S
 
         int totalCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount(Convert.ToInt16(ddlMonth.SelectedValue));
 
-        UpdateStatus(1, totalCount, Convert.ToInt16(10));
+        UpdateStatus(1, totalCount, 10);
 
         btnBranchList.Visible = false;
 
@@ -433,7 +433,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage, System.Web.S
             {
                 // The file-generation button appears only when the page just loaded actually shows
                 // rows.
-                if (Convert.ToInt16(rptBulkChallan.Items.Count) > 0)
+                if (rptBulkChallan.Items.Count > 0)
                 {
                     this.btnGenerateFiles.Visible = true;
                 }
