@@ -49,8 +49,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             CreateFolder(strMapPath1);
             strMapPath1 = strMapPath1 + "\\" + finstr;
             CreateFolder(strMapPath1);
-            string historyPath = "";
-            historyPath = strMapPath1 + "\\History";
+            string historyPath = strMapPath1 + "\\History";
             CreateFolder(historyPath);
             strMapPath1 = strMapPath1 + "\\" + branchID + "\\Oltas";
             string FileFolder = strMapPath1;
@@ -85,9 +84,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             // RT01 & RT04 FILE NAME  
             string RT01RT04FullPath = "";
 
-            string strFilename;
             string filename = System.DateTime.Now.ToString("ddMMyy") + "30.029";
-            strFilename = filename;
             strMessage = "Oltas file " + filename;
             RT01RT04FullPath = strMapPath1 + "\\" + filename;
 
@@ -106,11 +103,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             StreamWriter swRT01RT04Write = new StreamWriter(RT01RT04FullPath);
             StreamWriter swRT02 = new StreamWriter(RT02FileFullPath);
             string tempRTFile = "";
-            List<RT01> lstRT01Data = new List<RT01>();
-
             // The bank selector here is only 1 (UBI flag set) or 2 (any other case), unlike the
             // wider selector used for TTUM data further down.
-            lstRT01Data = new Jalsano.TDS.BusinessLayer.Facade.ChallanFacade().GetRT01Data(Common.ConvertToInt(ddlMonth.SelectedValue),
+            List<RT01> lstRT01Data = new Jalsano.TDS.BusinessLayer.Facade.ChallanFacade().GetRT01Data(Common.ConvertToInt(ddlMonth.SelectedValue),
                 false, false, hdnIsUBI.Value == "1" ? 1 : 2, StaffBranchCode, OPBranchCode, ABConcept, VendorBranchcode);
 
 
@@ -214,10 +209,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
                 StreamWriter swTTUMWrite = new StreamWriter(FileFolder);
 
-                List<TTUM> lstTTUM = new List<TTUM>();
                 // The nested conditional picks the code of the first bank flag that equals "1",
                 // tested in the order written. When no flag is set, it falls back to 2.
-                lstTTUM = new Jalsano.TDS.BusinessLayer.Facade.ChallanFacade().GetTTUMData(Common.ConvertToInt(ddlMonth.SelectedValue), false, Common.ConvertToInt(SessionHelper.Current.FinYear), hdnIsUBI.Value == "1" ? 1 : hdnIsUCO.Value == "1" ? 3 : hdnIsSBP.Value == "1" ? 4 : hdnIsCB.Value == "1" ? 5 : hdnIsKB.Value == "1" ? 6 : hdnIsCBI.Value == "1" ? 7 : hdnIsAB.Value == "1" ? 8 : hdnIsUB.Value == "1" ? 10 : hdnIsSynd.Value == "1" ? 11 : hdnIsOBC.Value == "1" ? 12 : hdnIsCorp.Value == "1" ? 14 : hdnIsJK.Value == "1" ? 15 : hdnIsTMB.Value == "1" ? 16 : hdnIsBOM.Value == "1" ? 17 : 2, ABConcept, VendorBranchcode);
+                List<TTUM> lstTTUM = new Jalsano.TDS.BusinessLayer.Facade.ChallanFacade().GetTTUMData(Common.ConvertToInt(ddlMonth.SelectedValue), false, Common.ConvertToInt(SessionHelper.Current.FinYear), hdnIsUBI.Value == "1" ? 1 : hdnIsUCO.Value == "1" ? 3 : hdnIsSBP.Value == "1" ? 4 : hdnIsCB.Value == "1" ? 5 : hdnIsKB.Value == "1" ? 6 : hdnIsCBI.Value == "1" ? 7 : hdnIsAB.Value == "1" ? 8 : hdnIsUB.Value == "1" ? 10 : hdnIsSynd.Value == "1" ? 11 : hdnIsOBC.Value == "1" ? 12 : hdnIsCorp.Value == "1" ? 14 : hdnIsJK.Value == "1" ? 15 : hdnIsTMB.Value == "1" ? 16 : hdnIsBOM.Value == "1" ? 17 : 2, ABConcept, VendorBranchcode);
                 double TTUMAmount = 0;
                 foreach (TTUM objTTUM in lstTTUM)
                 {
@@ -312,7 +306,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 // written and linked. If writing fails earlier, these calls are never reached.
                 new Jalsano.TDS.BusinessLayer.Facade.TextImportFacade().UpdateRTFileNo(false);
                 new Jalsano.TDS.BusinessLayer.Facade.TextImportFacade().SetOltasStatus(Common.ConvertToInt(ddlMonth.SelectedValue), -1, -1, true, true, false, true);
-                new Jalsano.TDS.BusinessLayer.Facade.ChallanFacade().SaveOltasFileDetails(filename1, strFilename, System.DateTime.Now);
+                new Jalsano.TDS.BusinessLayer.Facade.ChallanFacade().SaveOltasFileDetails(filename1, filename, System.DateTime.Now);
             }
             else
             {
@@ -342,8 +336,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         {
             // A fresh random key is made for each click. The report name, month and null flag are
             // all encrypted with that same key.
-            SecureRandom aesRandom = new SecureRandom();
-            string key = aesRandom.GetRandomKey();
+            string key = new SecureRandom().GetRandomKey();
             // Convert.ToBoolean accepts only "True" or "False" (in any case) from hdnIsChalanNull;
             // any other text throws.
             ScriptManager.RegisterStartupScript(CurrentPage, CurrentPage.GetType(), "OpenReport", "window.open('../ReportViewer/ReportViewer.aspx?rpt=" + Encrypt_Query_String_Others("Deductor", key, false) + "&month=" + Encrypt_Query_String_Others(ddlMonth.SelectedValue, key, false) + "&IsNull=" + Encrypt_Query_String_Others(Convert.ToBoolean(hdnIsChalanNull.Value).ToString(), key, false) + "','Reports');", true);
@@ -358,13 +351,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         {
             if (state)
             {
-                string log = "MakePayment Disabled by " + SessionHelper.Current.AuthenticationService.AuthenticatedUser.UserName + " on " + System.DateTime.Now.ToString();
                 ShowAlertMessage("Disabled Successfully");
 
             }
             else
             {
-                string log = "MakePayment Enabled by " + SessionHelper.Current.AuthenticationService.AuthenticatedUser.UserName + " on " + System.DateTime.Now.ToString();
                 ShowAlertMessage("Enabled Successfully");
             }
 
@@ -536,13 +527,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     {
         int pageSize = Convert.ToInt32(selectedPageSize.Value);
 
-        int totalRowCount = 0;
-
-        totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount(Convert.ToInt16(ddlMonth.SelectedValue));
-
-        int totalPage = (totalRowCount - (totalRowCount % pageSize)) / pageSize; ;
-
-        int rem = totalRowCount % pageSize;
+        int totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount(Convert.ToInt16(ddlMonth.SelectedValue));
 
         int currPageIndex = Convert.ToInt32(selectedPageIndex.Value) - 1;
 
@@ -573,8 +558,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             return;
         }
 
-        int totalRowCount = 0;
-        totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount(Convert.ToInt16(ddlMonth.SelectedValue));
+        int totalRowCount = new ChallanFacade().GetBulkDedDetailsMonthwiseCount(Convert.ToInt16(ddlMonth.SelectedValue));
 
         int totalPage = (totalRowCount - (totalRowCount % pageSize)) / pageSize +
         ((totalRowCount % pageSize) > 0 ? 1 : 0);
@@ -677,13 +661,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         UpdateSession();
         int pageSize = Convert.ToInt32(selectedPageSize.Value);
 
-        int totalRowCount = 0;
-
-        totalRowCount = new ChallanFacade().GetTempChallanDetailCount();
-
-        int totalPage = (totalRowCount - (totalRowCount % pageSize)) / pageSize; ;
-
-        int rem = totalRowCount % pageSize;
+        int totalRowCount = new ChallanFacade().GetTempChallanDetailCount();
 
         int currPageIndex = Convert.ToInt32(selectedPageIndex.Value) - 1;
 
@@ -713,8 +691,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             return;
         }
 
-        int totalRowCount = 0;
-        totalRowCount = new ChallanFacade().GetTempChallanDetailCount();
+        int totalRowCount = new ChallanFacade().GetTempChallanDetailCount();
 
         int totalPage = (totalRowCount - (totalRowCount % pageSize)) / pageSize +
         ((totalRowCount % pageSize) > 0 ? 1 : 0);
@@ -768,8 +745,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
     private void LoadLockedDedDetails(int pageIndex, int pageSize)
     {
-        List<Jalsano.TDS.BusinessObjects.Challan> listBulkChallan = new List<Jalsano.TDS.BusinessObjects.Challan>();
-        listBulkChallan = new ChallanFacade().GetLockedDedDetailsMonthwise(pageIndex, pageSize, Convert.ToInt16(ddlMonth.SelectedValue));
+        List<Jalsano.TDS.BusinessObjects.Challan> listBulkChallan = new ChallanFacade().GetLockedDedDetailsMonthwise(pageIndex, pageSize, Convert.ToInt16(ddlMonth.SelectedValue));
 
         // Amounts are rounded to whole rupees for display. A challan number of "0" and the default
         // date are both shown as blank.

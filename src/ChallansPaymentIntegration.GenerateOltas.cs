@@ -398,8 +398,6 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                 if (hdnIsUBI.Value == "0")
                 {
                     WriteToLogFile("Step 37");
-                    RT01 Qitem = new RT01();
-                    Qitem.AccNo = txtAccountNo.Text;
                     string IBfolder = "";
                     string NONIBfolder = "";
                     string strIBData = "";

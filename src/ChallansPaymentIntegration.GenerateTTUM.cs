@@ -214,10 +214,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
                                            TOGL = ConfigurationManager.AppSettings.Get("TOGL"),
                                            TxnDescription = ConfigurationManager.AppSettings.Get("TxnDescription")
                                        }).ToList<TTUMEXCEL>();
-                StringBuilder sb = new System.Text.StringBuilder();
                 // This marker string is passed unchanged to WriteExcel as its column argument.
-                sb.Append("TTUM,2,0;");
-                string colname = sb.ToString();
+                string colname = "TTUM,2,0;";
 
                 DataSet dstFileGenerateSuccess = new System.Data.DataSet();
                 dstFileGenerateSuccess.Tables.Add(ToNullDataTable(tEx));

@@ -19,9 +19,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     private void LoadTempChallanDetails()
     {
         WriteToLogFile("==== LoadTempChallanDetails() - START ====");
-        List<Challan> challans = new List<Challan>();
         WriteToLogFile("Before ChallanFacade().GetTempChallanDetails(1, 10)");
-        challans = new ChallanFacade().GetTempChallanDetails(1, 10);
+        List<Challan> challans = new ChallanFacade().GetTempChallanDetails(1, 10);
         WriteToLogFile("After ChallanFacade().GetTempChallanDetails(1, 10)");
         if (challans.Count > 0)
         {
@@ -186,8 +185,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     }
     private void showDeletedTempChallan()
     {
-        int result = 0;
-        result = new TextImportFacade().SaveDeletedChallaninTemp(Convert.ToInt32(ddlMonth.SelectedValue));
+        int result = new TextImportFacade().SaveDeletedChallaninTemp(Convert.ToInt32(ddlMonth.SelectedValue));
         txtAccountNo.Visible = false;
         lblAcc.Visible = false;
         if (result > 0)
@@ -398,8 +396,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             int rowStartIndex = Convert.ToInt32(indexes[1]) - 1;
             int colStartIndex = Convert.ToInt32(indexes[2]);
             //get table from DataSet
-            DataTable dtToWrite = new DataTable();
-            dtToWrite = ds.Tables[tableCount];
+            DataTable dtToWrite = ds.Tables[tableCount];
 
             //get sheet from workbook
             ISheet sheet = hssfworkbook.GetSheet(sheetName);
@@ -431,23 +428,21 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     /// </summary>
     private void InitializeWorkbook(string outputFilePath)
     {
-        string path = outputFilePath;
-        FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read);
+        FileStream file = new FileStream(outputFilePath, FileMode.Open, FileAccess.Read);
         hssfworkbook = new HSSFWorkbook(file);//Initialize workboo
         file.Close();
     }
     private void WriteToFile(string outputFilePath)
     {
         //Write to file
-        string path = outputFilePath;
         // get the input file
-        FileInfo iFile = new FileInfo(path);
+        FileInfo iFile = new FileInfo(outputFilePath);
         //if readonly, change it to writable
         if (iFile.IsReadOnly)
             iFile.IsReadOnly = false;
         // FileMode.Create truncates the file, so the output fully replaces the template it was
         // read from.
-        FileStream file = new FileStream(path, FileMode.Create);//create the excel file
+        FileStream file = new FileStream(outputFilePath, FileMode.Create);//create the excel file
         hssfworkbook.Write(file);
         file.Close();
         file.Dispose();
@@ -548,7 +543,6 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
 
         if (includeHeaders)
         {
-            List<string> columns = new List<string>();
             if (hdnIsAB.Value == "1" || hdnIsBOM.Value == "1" || hdnIsCB.Value=="1" || hdnIsUCO.Value=="1")
             {
                 if (balanceparkedAmount)

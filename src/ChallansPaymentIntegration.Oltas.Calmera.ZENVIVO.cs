@@ -26,17 +26,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     private void GenerateFilesForCalmera()
     {
         WriteToLogFile("=== GenerateFilesForCalmera() -- START ===");
-        Boolean EnableTanFlag = false;
         Dictionary<string, string> dict = new Dictionary<string, string>();
         StreamWriter Fw = null;
 
-        if (System.Configuration.ConfigurationManager.AppSettings["EnableTan"] != null)
-        {
-            if (System.Configuration.ConfigurationManager.AppSettings["EnableTan"] == "1")
-            {
-                EnableTanFlag = true;
-            }
-        }
         string path = Server.MapPath("~");
         int BranchID = SessionHelper.Current.SelectedBranchID;
         WriteToLogFile("Step 1 BranchID : " + BranchID);
@@ -99,12 +91,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         // step below closes them.
         StreamWriter sw = new StreamWriter(filepath);
         StreamWriter sw1 = new StreamWriter(fileName1);
-        List<RT01> RT01List = new List<RT01>();
 
         WriteToLogFile("Step 3 Before GetRT01Data()");
         // The 11 here and the 12 in the other routine pick the challan data for each bank; Calmera
         // and ZENVIVO differ in codes, dates and number fields.
-        RT01List = new ChallanFacade().GetRT01Data(Common.ConvertToInt(ddlMonth.SelectedValue), false, false, 11, String.Empty, String.Empty, ABConcept, VendorBranchcode);
+        List<RT01> RT01List = new ChallanFacade().GetRT01Data(Common.ConvertToInt(ddlMonth.SelectedValue), false, false, 11, String.Empty, String.Empty, ABConcept, VendorBranchcode);
         WriteToLogFile("Step 3 After GetRT01Data()");
 
         string CRNo = null;
@@ -303,9 +294,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         string filepath = fpath + "\\" + textpath;
         StreamWriter sw = new StreamWriter(filepath);
         StreamWriter sw1 = new StreamWriter(fileName1);
-        List<RT01> RT01List = new List<RT01>();
         WriteToLogFile("Step 3 : Before GetRT01Data()");
-        RT01List = new ChallanFacade().GetRT01Data(Common.ConvertToInt(ddlMonth.SelectedValue), false, false, 12, String.Empty, String.Empty, ABConcept, VendorBranchcode);
+        List<RT01> RT01List = new ChallanFacade().GetRT01Data(Common.ConvertToInt(ddlMonth.SelectedValue), false, false, 12, String.Empty, String.Empty, ABConcept, VendorBranchcode);
         WriteToLogFile("Step 3 : After GetRT01Data()");
         string CRNo = null;
         int C_Count = 0;

@@ -575,7 +575,6 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             // ToStringBOM may read them.
             objRT01.UserID = SessionHelper.Current.AuthenticationService.AuthenticatedUser.UserID.ToString();
             objRT01.FinancialYear = SessionHelper.Current.FinYear;
-            string reportnumber = objRT01.RT1FileNumber.Substring(1, objRT01.RT1FileNumber.Length - 1);
             objRT01.IsSBP = true;
             sw.WriteLine(objRT01.ToStringBOM());
         }

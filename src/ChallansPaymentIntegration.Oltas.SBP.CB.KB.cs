@@ -73,8 +73,6 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         WriteToLogFile("Step 4");
         string filenameOltas = strFolderName + @"\C7220080290179" + DateTime.Now.ToString("ddMMyy") + "32.txt";
 
-        string outputFileName = filenameOltas;
-
         string TTUMFileName = DateTime.Now.ToString("ddMMyy") + "30.029";
 
         // strFolderName is a directory at this point, so File.Exists is false for it and nothing
@@ -92,7 +90,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         WriteToLogFile("Step 5");
         // This writer stays open through the loop and is closed after the RT02 trailers, or with no
         // rows, closed empty.
-        fileOutput = new StreamWriter(outputFileName);
+        fileOutput = new StreamWriter(filenameOltas);
         //Fetches the data for RT01
 
         WriteToLogFile("Step 6 Before GetRT01Data()");
@@ -154,8 +152,8 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             objRT04Ind.MajorHeadCode = "0021";
             objRT04Ind.BranchCode = objRT04Corp.BranchCode = "0191";
             // RecordType becomes "02" + head + "02", e.g. "02002002" for head 0020.
-            objRT04Corp.RecordType = objRT04Corp.RecordType = "02" + objRT04Corp.MajorHeadCode + "02";
-            objRT04Ind.RecordType = objRT04Ind.RecordType = "02" + objRT04Ind.MajorHeadCode + "02";
+            objRT04Corp.RecordType = "02" + objRT04Corp.MajorHeadCode + "02";
+            objRT04Ind.RecordType = "02" + objRT04Ind.MajorHeadCode + "02";
             // Counts are zero-padded to five digits, e.g. 37 gives "00037". Past 99999 the text
             // grows wider than the field.
             objRT04Corp.ChallanCount = iCountCompany.ToString().PadLeft(5, '0');

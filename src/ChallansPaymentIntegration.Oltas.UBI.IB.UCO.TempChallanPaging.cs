@@ -454,8 +454,6 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         {
             List<RT01> listofRT01 = null;
             string strInterestfolderPath = "";
-            string strInterestfilePath = "";
-            string strNonInterestfilePath = "";
             string strNonInterestfolderPath = "";
             WriteToLogFile("Step 7");
             // Old .txt files are removed from AllFiles, Interest and NonInterest before writing.

@@ -27,7 +27,6 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     {
         if (includeHeaders)
         {
-            List<string> headerValues = new List<string>();
             writer.WriteLine("-".PadRight(205, '-'));
             writer.WriteLine(
               "|" + sourceTable.Columns[0].ToString().PadRight(10, ' ') + ("|" + sourceTable.Columns[1].ToString()).PadRight(13, ' ') + ("|" + sourceTable.Columns[2].ToString()).PadRight(51, ' ') +
@@ -73,8 +72,6 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     {
         if (includeHeaders)
         {
-            List<string> headerValues = new List<string>();
-
             // The same four bank flags are tested in the header, row and footer steps. All three
             // must change together or the border widths will not match the rows.
             if (hdnIsAB.Value == "1" || hdnIsBOM.Value == "1" || hdnIsCB.Value == "1" || hdnIsUCO.Value == "1")

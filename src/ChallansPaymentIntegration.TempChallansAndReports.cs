@@ -128,10 +128,9 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         bool tan = ConfigurationManager.AppSettings["EnableTan"] != null ? (ConfigurationManager.AppSettings["EnableTan"] == "1" ? true : false) : false;
 
         UpdateSession();
-        List<int> list = new List<int>();
         // UpdateSession runs first so the ID list picked up here includes the rows ticked on the
         // current page.
-        list = UpdateDeleteList();
+        List<int> list = UpdateDeleteList();
 
         StringBuilder strBuilder = new StringBuilder();
 
@@ -156,9 +155,6 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             // user is asked to choose records and nothing is saved.
             if (new TextImportFacade().SaveChallanForPayment(Convert.ToInt32(ddlMonth.SelectedValue), Common.ConvertToInt(SessionHelper.Current.FinYear), (((hdnIsUBI.Value == "1") && (tan == false)) ? 1 : ((hdnIsUCO.Value == "1") ? 3 : ((hdnIsSBP.Value == "1") ? 4 : ((hdnIsCB.Value == "1") ? 5 : ((hdnIsKB.Value == "1") ? 6 : ((hdnIsCBI.Value == "1") ? 7 : ((hdnIsAB.Value == "1") ? 8 : (((hdnIsUBI.Value == "1") && (tan == true)) ? 9 : ((hdnIsUB.Value == "1") ? 10 : ((hdnIsSynd.Value == "1") ? 11 : ((hdnIsOBC.Value == "1") ? 12 : ((hdnIsCorp.Value == "1") ? 14 : ((hdnIsJK.Value == "1") ? 15 : ((hdnIsTMB.Value == "1") ? 16 : ((hdnIsBOM.Value == "1") ? 17 : 2))))))))))))))), ABConcept, VendorBranchcode))
             {
-                // This text is built but not passed anywhere in this handler; btnCreateAll_Click
-                // writes the same text to the log.
-                string username = "Initiate Bulk Makepayment clicked by " + SessionHelper.Current.AuthenticationService.AuthenticatedUser.UserName + " on " + System.DateTime.Now.ToString() + " for month " + ddlMonth.SelectedItem.Text;
                 ShowAlertMessage("Challans Created Successfully for matched Records");
 
 
@@ -281,8 +277,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         // btnTempOK_Click.
         UpdateSession();
         bool flag;
-        List<int> list = new List<int>();
-        list = UpdateDeleteList();
+        List<int> list = UpdateDeleteList();
 
         StringBuilder strBuilder = new StringBuilder();
 
@@ -491,11 +486,10 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     {
         // A new random key is made on each click and passed into the encrypted report query
         // string.
-        SecureRandom t = new SecureRandom();
-        string Random = t.GetRandomKey();
+        string key = new SecureRandom().GetRandomKey();
         // The script is registered against the page handling the request, taken as a BasePage, so
         // it runs when the partial postback returns.
         BasePage page = (BasePage)this.Context.Handler;
-        ScriptManager.RegisterStartupScript(page, page.GetType(), "OpenReport", "window.open('../ReportViewer/ReportViewer.aspx?rpt=" + Encrypt_Query_String_Others("ChallanDeductionDetails", Random, false) + "','Reports');", true);
+        ScriptManager.RegisterStartupScript(page, page.GetType(), "OpenReport", "window.open('../ReportViewer/ReportViewer.aspx?rpt=" + Encrypt_Query_String_Others("ChallanDeductionDetails", key, false) + "','Reports');", true);
     }
 }
