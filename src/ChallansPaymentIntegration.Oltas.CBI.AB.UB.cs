@@ -12,7 +12,7 @@ using Ionic.Zip;
 
 public partial class Challan_ChallansPaymentIntegration : BasePage
 {
-    #region Public Methods
+    #region Methods
 
     /// <summary>
     /// Builds the CBI upload files for the month in ddlMonth: an RT01 record file, a zipped
@@ -63,7 +63,6 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             // An empty directory path inside the archive puts the file at the zip root.
             zipTextData.AddFile(challanfilepath, "");
             zipTextData.Save(challanTextPath);
-            zipTextData.Dispose();
         }
 
         WriteToLogFile("Step2");
@@ -238,7 +237,6 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         {
             zipTextData.AddFile(challanfilepath, "");
             zipTextData.Save(challanTextPath);
-            zipTextData.Dispose();
         }
         WriteToLogFile("Step 2");
 
@@ -380,7 +378,6 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
         {
             zipTextData.AddFile(challanfilepath, "");
             zipTextData.Save(challanTextPath);
-            zipTextData.Dispose();
         }
         WriteToLogFile("Step 2");
 

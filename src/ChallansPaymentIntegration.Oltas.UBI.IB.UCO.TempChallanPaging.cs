@@ -393,8 +393,6 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
             WriteToLogFile("=== GenerateFilesForUBI : END ===");
         }
     }
-    #endregion Procedures
-    #region Procedures
 
 
     /// <summary>

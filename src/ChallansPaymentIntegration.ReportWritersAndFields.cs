@@ -233,9 +233,7 @@ public partial class Challan_ChallansPaymentIntegration : BasePage
     {
         return item.ChallanSerialNo;
     }
-    #endregion
 
-    #region Static Method
     private static bool RT01CondiNatPayment(RT01 item)
     {
         // Unlike RT01CondiNatPaymentFirst, 195 entries count only when EntryType is 4.
