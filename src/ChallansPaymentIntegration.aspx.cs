@@ -117,11 +117,11 @@ public partial class Challan_ChallansPaymentIntegration : BasePage, System.Web.S
 
     public NPOI.HSSF.UserModel.HSSFWorkbook hssfworkbook;
 
-    protected new System.Web.Profile.DefaultProfile Profile => (System.Web.Profile.DefaultProfile)Context.Profile;
+    protected System.Web.Profile.DefaultProfile Profile => (System.Web.Profile.DefaultProfile)Context.Profile;
 
-    protected new ASP.global_asax ApplicationInstance => (ASP.global_asax)Context.ApplicationInstance;
+    protected ASP.global_asax ApplicationInstance => (ASP.global_asax)Context.ApplicationInstance;
 
-    public SaralTDS Master => (SaralTDS)base.Master;
+    public new SaralTDS Master => (SaralTDS)base.Master;
 
     protected void Page_Load(object sender, EventArgs e)
     {
